@@ -1,0 +1,157 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using LitJson;
+using UnityEngine;
+
+public class JoinColorFruit_applepig : MonoBehaviour
+{
+    private GameObject plane;
+    private GameObject modelObj;
+    private GameObject plane_red;
+    private GameObject plane_green;
+    private Texture2D tex;
+    private Texture2D renderTexture;
+    private is_render cu1;
+    private is_render cu2;
+    private bool pd01, pd02;
+    private GameObject cameras;
+
+    private void Start()
+    {
+        // pd01 and pd02 are latches, so the green or red switch runs once per change of tracking
+        // state rather than every frame.
+        pd02 = true;
+        pd01 = true;
+        // Each path must exist under this transform, or Find returns null and the .gameObject
+        // access throws.
+        modelObj = transform.Find("Model").gameObject;
+        plane = transform.Find("instrument/Plane").gameObject;
+        plane_red = transform.Find("instrument/red").gameObject;
+        plane_green = transform.Find("instrument/green").gameObject;
+        cu1 = transform.Find("instrument/Cube1").gameObject.AddComponent<is_render>();
+        cu2 = transform.Find("instrument/Cube").gameObject.AddComponent<is_render>();
+        cameras = transform.Find("instrument/Camera_A").gameObject;
+    }
+
+    private void Update()
+    {
+        // Scanning happens only while the model is hidden; once ReadThePigmentNext shows it,
+        // Update does nothing.
+        if (!modelObj.activeSelf)
+        {
+            if (cu1.isRendering && cu2.isRendering && pd01 && !modelObj.activeSelf)
+            {
+                plane_green.SetActive(true);
+                plane_red.SetActive(false);
+                pd01 = false;
+                pd02 = true;
+                StartCoroutine(ReadThePigment());
+            }
+
+            if (!cu1.isRendering || !cu2.isRendering)
+            {
+                StopCoroutine(ReadThePigment());
+                EventCenter.Broadcast<bool>(JoinEventType.ShowCountDown, false);
+                if (pd02)
+                {
+                    EventCenter.Broadcast<bool>(JoinEventType.ShowCountDown, false);
+                    plane_red.SetActive(true);
+                    plane_green.SetActive(false);
+                    pd02 = false;
+                    pd01 = true;
+                }
+            }
+        }
+    }
+
+    IEnumerator ReadThePigment()
+    {
+        EventCenter.Broadcast<bool>(JoinEventType.ShowCountDown, true);
+        yield return new WaitForSeconds(1);
+        EventCenter.Broadcast<bool>(JoinEventType.ShowCountDown, false);
+        // Both markers are hidden before the capture so they do not appear in the screenshot.
+        plane_green.SetActive(false);
+        plane_red.SetActive(false);
+        // ReadPixels needs the finished frame, which is only there at end of frame.
+        yield return new WaitForEndOfFrame();
+        int width = Screen.width;
+        int height = Screen.height;
+        tex = new Texture2D(width, height, TextureFormat.RGB24, false);
+        tex.ReadPixels(new Rect(0, 0, width, height), 0, 0, true);
+        tex.Apply();
+        // The plane's model-view-projection matrix for this frame goes to _MATRIX_MVP beside the
+        // screenshot texture. The order projection*view*model matters, and GetGPUProjectionMatrix
+        // adapts the projection to the platform's conventions.
+        var proMatrix = GL.GetGPUProjectionMatrix(Camera.main.projectionMatrix, false);
+        var modelrMatrix = Camera.main.worldToCameraMatrix;
+        var localMatrix = plane.GetComponent<Renderer>().localToWorldMatrix;
+        var mvpMatrix = proMatrix * modelrMatrix * localMatrix;
+        plane.GetComponent<Renderer>().material.SetMatrix("_MATRIX_MVP", mvpMatrix);
+        plane.GetComponent<Renderer>().material.mainTexture = tex;
+        plane.SetActive(true);
+        StartCoroutine(ReadThePigmentNext());
+    }
+
+    IEnumerator ReadThePigmentNext()
+    {
+        yield return new WaitForEndOfFrame();
+        cameras.SetActive(false);
+        modelObj.SetActive(true);
+        RenderTexture rt = cameras.GetComponent<Camera>().targetTexture;
+        // ReadPixels reads from RenderTexture.active, so rt must be made active first.
+        RenderTexture.active = rt;
+        renderTexture = new Texture2D(rt.width, rt.height);
+        renderTexture.ReadPixels(new Rect(0, 0, rt.width, rt.height), 0, 0);
+        renderTexture.Apply();
+        StartCoroutine(SendPic(renderTexture));
+    }
+
+    IEnumerator SendPic(Texture2D renderTex)
+    {
+        // Each picture is saved as a JPEG named after this object, and fish.txt holds the JSON
+        // list of saved names.
+        string filePath = Application.persistentDataPath + "/FishPic/";
+        CreateFolder(filePath);
+        yield return new WaitForEndOfFrame();
+
+        // Payload order is device id, object name, image bytes; the receiver must read them in
+        // that order.
+        using (MemoryStream ms = new MemoryStream())
+        {
+            byte[] textureToPNG = renderTex.EncodeToJPG();
+            Util.WriteUtf8String(ms, PlayerPrefs.GetString("deviceId"));
+            Util.WriteUtf8String(ms, gameObject.name);
+            Util.WritePIC(ms, textureToPNG);
+            // The request is sent whatever the connection state, but the success events are raised
+            // only when isConnect is true.
+            GameFacade.Instances.SendRequest(RequestCode.Drawing, ActionCode.SendChartlet, ms.ToArray());
+            if (GameFacade.Instances.isConnect)
+            {
+                EventCenter.Broadcast(JoinEventType.UpdataFishSucess);
+                EventCenter.Broadcast(JoinEventType.FishExist, true);
+            }
+
+            // The same name overwrites the earlier picture on each capture.
+            File.WriteAllBytes(filePath  + name + ".jpg", textureToPNG);
+            // fish.txt is rewritten only when a new name joins the list.
+            if (!GameFacade.Instances.fishDicToJson.fishDic.Contains(gameObject.name))
+            {
+                GameFacade.Instances.fishDicToJson.fishDic.Add(gameObject.name);
+                string jsonFishName = JsonMapper.ToJson(GameFacade.Instances.fishDicToJson.fishDic);
+                File.WriteAllText(filePath + "fish.txt", jsonFishName);
+            }
+        }
+    }
+
+    public string CreateFolder(string path)
+    {
+        string tempPath = path;
+        if (!Directory.Exists(tempPath))
+        {
+            Directory.CreateDirectory(tempPath);
+        }
+
+        return tempPath;
+    }
+}
