@@ -116,7 +116,7 @@ public class ActiveQCodeView : MonoBehaviour {
 
     public string GetServiceIP()
     {
-        string url = "https://activation.example/";
+        string url = CommonConfig.GetServiceIP();
         return url;
     }
 }

@@ -7,7 +7,7 @@ using UnityEngine;
 /// </summary>
 public class ChangeActiveState : MonoBehaviour
 {
-    private string url = "http://slpdev.galnetec.com:8080/AR/card/changestate";
+    private string url = CommonConfig.ServiceAddress("http://slpdev.galnetec.com:8080/") + "AR/card/changestate";
     public string on_off;
 
     private void Start()

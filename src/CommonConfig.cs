@@ -21,6 +21,14 @@ public class CommonConfig
     public static string GetServiceIP()
     {
         // The trailing slash lets API paths be appended directly.
-        return "https://quarodor.com/";
+        return ServiceAddress("https://quarodor.com/");
+    }
+    /// <summary>
+    /// 服务地址设置（环境变量 SERVICE_ADDRESS）；未设置时用代码自己的地址
+    /// </summary>
+    public static string ServiceAddress(string own)
+    {
+        string address = System.Environment.GetEnvironmentVariable("SERVICE_ADDRESS");
+        return string.IsNullOrEmpty(address) ? own : address;
     }
 }

@@ -51,7 +51,7 @@ public class Judgment : MonoBehaviour
     public string GetServiceIP()
     {
         // Same base as CommonConfig.GetServiceIP, with a trailing slash for appended paths.
-        return "https://quarodor.com/";
+        return CommonConfig.GetServiceIP();
     }
 
     // Update is called once per frame

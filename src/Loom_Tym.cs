@@ -82,8 +82,8 @@ public class Loom_Tym : MonoBehaviour
     /// </summary>
     public static void QueueOnMainThread(Action<object> action, object param)
     {
-        // socket 回调在线程池里，不能创建物体：那时 Loom 已经由主线程创建（GameFacade 的 Awake）
-        if (!Thread.CurrentThread.IsThreadPoolThread)
+        // socket 回调和心跳线程里不能创建物体：那时 Loom 已经由主线程创建（GameFacade 的 Awake）
+        if (!Thread.CurrentThread.IsThreadPoolThread && !Thread.CurrentThread.IsBackground)
         {
             Initialize();
         }

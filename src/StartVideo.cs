@@ -75,7 +75,7 @@ public class StartVideo : MonoBehaviour
     public string GetServiceIP()
     {
 
-        return "https://service.example/";
+        return CommonConfig.GetServiceIP();
 
 
     }

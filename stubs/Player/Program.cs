@@ -26,6 +26,7 @@ static class Program
             lines.CompleteAdding();
         }) { IsBackground = true }.Start();
 
+        if (servers && Environment.GetEnvironmentVariable("SERVICE_ADDRESS") == null) Environment.SetEnvironmentVariable("SERVICE_ADDRESS", "http://127.0.0.1:8765/");
         Process server = null;
         if (servers) server = StartServers();
         Player player = new Player(Console.Out, data);

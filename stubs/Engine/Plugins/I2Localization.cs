@@ -8,6 +8,9 @@ namespace I2.Loc
     {
         /// <summary>The one place the current language is kept.</summary>
         public static string CurrentLanguage { get; set; }
+
+        /// <summary>A fresh start (EngineRuntime.Reset).</summary>
+        internal static void ResetState() { CurrentLanguage = null; }
     }
 
     public class SetLanguage : MonoBehaviour

@@ -48,6 +48,9 @@ namespace Vuforia
             IsStarted = false;
             return true;
         }
+
+        /// <summary>A fresh start (EngineRuntime.Reset): closed, default direction.</summary>
+        internal static void ResetState() { instance.IsStarted = instance.IsInitialized = false; instance.Direction = CameraDirection.CAMERA_DEFAULT; }
     }
 
     public abstract class Tracker
@@ -73,6 +76,9 @@ namespace Vuforia
         {
             return objectTracker as T;
         }
+
+        /// <summary>A fresh start (EngineRuntime.Reset): the tracker active again.</summary>
+        internal static void ResetState() { instance.objectTracker.Start(); }
     }
 
     public interface ITrackableEventHandler

@@ -330,7 +330,6 @@ namespace UnityEngine
         public bool loop, mute, playOnAwake = true;
         bool playing;
         float startedAt;
-        internal static void Reset() { }
         public bool isPlaying { get { return playing && (loop || clip == null || Time.time - startedAt < Math.Max(clip.length, 1f)); } }
         public float time { get { return Time.time - startedAt; } set { } }
         public void Play() { if (!enabled || !gameObject.activeInHierarchy) return; playing = true; startedAt = Time.time; }

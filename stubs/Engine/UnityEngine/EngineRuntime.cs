@@ -62,7 +62,9 @@ namespace UnityEngine
             coroutines.Clear(); invokes.Clear(); destroyQueue.Clear(); contacts.Clear();
             pendingScene = null; fixedAcc = 0; QuitRequested = false; FrameCount = 0;
             Time.Reset(); Input.Reset(); Physics.tapTarget = null; PlayerPrefs.Reload();
-            AudioSource.Reset();
+            Microphone.Present = true;
+            SceneManagement.SceneManager.Reset();
+            Vuforia.CameraDevice.ResetState(); Vuforia.TrackerManager.ResetState(); I2.Loc.LocalizationManager.ResetState();
         }
 
         // ---------- scenes ----------
@@ -558,10 +560,10 @@ namespace UnityEngine
 
         static void CopyFields(Component src, Component dst, Dictionary<Object, Object> map)
         {
-            bool engine = src.GetType().Assembly == typeof(GameObject).Assembly;
+            bool engine = IsEngineComponent(src.GetType());
             foreach (FieldInfo f in Fields(src.GetType(), typeof(MonoBehaviour)))
             {
-                if (f.IsStatic || f.DeclaringType == typeof(MonoBehaviour)) continue;
+                if (f.IsStatic || f.DeclaringType == typeof(MonoBehaviour) || typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
                 if (!(engine || f.DeclaringType == typeof(Behaviour) || Serialized(f))) continue;
                 f.SetValue(dst, Remap(f.GetValue(src), map));
             }
