@@ -85,9 +85,8 @@ public class ARKillSharkPanel : BasePanel
 
             using (System.IO.MemoryStream ms = new System.IO.MemoryStream())
             {
-                // The payload is only this device's id; a key that was never stored gives an empty
-                // string.
-                Util.WriteUtf8String(ms, PlayerPrefs.GetString("deviceId"));
+                // The payload is only this device's id, the one StartInit stored.
+                Util.WriteUtf8String(ms, PlayerPrefs.GetString("joindeviceId"));
                 GameFacade.Instances.SendRequest(RequestCode.Drawing, ActionCode.FishAni, ms.ToArray());
             }
         }
@@ -102,7 +101,7 @@ public class ARKillSharkPanel : BasePanel
 
             using (System.IO.MemoryStream ms = new System.IO.MemoryStream())
             {
-                Util.WriteUtf8String(ms, PlayerPrefs.GetString("deviceId"));
+                Util.WriteUtf8String(ms, PlayerPrefs.GetString("joindeviceId"));
                 GameFacade.Instances.SendRequest(RequestCode.Drawing, ActionCode.ClickRubbish, ms.ToArray());
             }
         }

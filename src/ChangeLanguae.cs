@@ -26,7 +26,7 @@ public class ChangeLanguae : MonoBehaviour
         }
         else
         {
-            PlayerPrefs.SetString("chooseLanguae","CH");
+            PlayerPrefs.SetString("_Luanguage","CH");
             Chooselanguage("CH");
         }
 

@@ -12,6 +12,7 @@ public class FishingRequest : BaseRequest
     private float rightTime;
 
     private float angle;
+    private bool isrecive;
 
     /// <summary>
     /// A GameObject named "FishingRod" with an Animator must be in the scene, or Start throws.
@@ -22,6 +23,8 @@ public class FishingRequest : BaseRequest
         requestCode = RequestCode.Fishing;
         fishRod = GameObject.Find("FishingRod");
         fishRodAni = fishRod.GetComponent<Animator>();
+        gyroscope = Input.gyro;
+        gyroscope.enabled = true;
         base.Start();
     }
     public override void SendRequest(RequestCode requestCode, ActionCode actionCode, byte[] data)
@@ -32,10 +35,16 @@ public class FishingRequest : BaseRequest
     public override void OnHandleResponse(RequestCode requestCode, ActionCode actionCode, byte[] data)
     {
         base.OnHandleResponse(requestCode, actionCode, data);
+        isrecive = true;
     }
 
     private void Update()
     {
+        if (isrecive)
+        {
+            isrecive = false;
+            EventCenter.Broadcast(JoinEventType.ShowSucessFishing);
+        }
         GroyUpadte();
     }
 
@@ -44,7 +53,6 @@ public class FishingRequest : BaseRequest
 
     private void GroyUpadte()
     {
-        // gyroscope is never assigned in the code shown.
         Vector3 accelerator = gyroscope.userAcceleration;
         // A forward jolt (z >= 1) lasting more than 0.2 s pulls the rod in; control then toggles
         // so the pull and the cast take turns.
@@ -64,7 +72,7 @@ public class FishingRequest : BaseRequest
 
                 using (System.IO.MemoryStream stream = new System.IO.MemoryStream())
                 {
-                    Util.WriteUtf8String(stream, PlayerPrefs.GetString("deviceId"));
+                    Util.WriteUtf8String(stream, PlayerPrefs.GetString("joindeviceId"));
                     Util.WriteUtf8String(stream, "la");
                     SendRequest(requestCode, actionCode, stream.ToArray());
                 }
@@ -84,7 +92,7 @@ public class FishingRequest : BaseRequest
 
                 using (System.IO.MemoryStream stream = new System.IO.MemoryStream())
                 {
-                    Util.WriteUtf8String(stream, PlayerPrefs.GetString("deviceId"));
+                    Util.WriteUtf8String(stream, PlayerPrefs.GetString("joindeviceId"));
                     Util.WriteUtf8String(stream, "fang");
                     SendRequest(requestCode, actionCode, stream.ToArray());
                 }
@@ -104,7 +112,7 @@ public class FishingRequest : BaseRequest
                 EventCenter.Broadcast(JoinEventType.ShowFishOperation, "左移");
                 using (System.IO.MemoryStream stream = new System.IO.MemoryStream())
                 {
-                    Util.WriteUtf8String(stream, PlayerPrefs.GetString("deviceId"));
+                    Util.WriteUtf8String(stream, PlayerPrefs.GetString("joindeviceId"));
                     Util.WriteUtf8String(stream, "left");
                     SendRequest(requestCode, actionCode, stream.ToArray());
                 }
@@ -124,7 +132,7 @@ public class FishingRequest : BaseRequest
                 EventCenter.Broadcast(JoinEventType.ShowFishOperation, "右移");
                 using (System.IO.MemoryStream stream = new System.IO.MemoryStream())
                 {
-                    Util.WriteUtf8String(stream, PlayerPrefs.GetString("deviceId"));
+                    Util.WriteUtf8String(stream, PlayerPrefs.GetString("joindeviceId"));
                     Util.WriteUtf8String(stream, "right");
                     SendRequest(requestCode, actionCode, stream.ToArray());
                 }
@@ -146,7 +154,7 @@ public class FishingRequest : BaseRequest
 
             using (System.IO.MemoryStream stream = new System.IO.MemoryStream())
             {
-                Util.WriteUtf8String(stream, PlayerPrefs.GetString("deviceId"));
+                Util.WriteUtf8String(stream, PlayerPrefs.GetString("joindeviceId"));
                 Util.WriteUtf8String(stream, "fanggan");
                 SendRequest(requestCode, actionCode, stream.ToArray());
             }
@@ -161,7 +169,7 @@ public class FishingRequest : BaseRequest
 
             using (System.IO.MemoryStream stream = new System.IO.MemoryStream())
             {
-                Util.WriteUtf8String(stream, PlayerPrefs.GetString("deviceId"));
+                Util.WriteUtf8String(stream, PlayerPrefs.GetString("joindeviceId"));
                 Util.WriteUtf8String(stream, "lagan");
                 SendRequest(requestCode, actionCode, stream.ToArray());
             }
@@ -179,7 +187,7 @@ public class FishingRequest : BaseRequest
                 EventCenter.Broadcast(JoinEventType.ShowFishOperation, "左移");
                 using (System.IO.MemoryStream stream = new System.IO.MemoryStream())
                 {
-                    Util.WriteUtf8String(stream, PlayerPrefs.GetString("deviceId"));
+                    Util.WriteUtf8String(stream, PlayerPrefs.GetString("joindeviceId"));
                     Util.WriteUtf8String(stream, "left");
                     SendRequest(requestCode, actionCode, stream.ToArray());
                 }
@@ -199,7 +207,7 @@ public class FishingRequest : BaseRequest
                 EventCenter.Broadcast(JoinEventType.ShowFishOperation, "右移");
                 using (System.IO.MemoryStream stream = new System.IO.MemoryStream())
                 {
-                    Util.WriteUtf8String(stream, PlayerPrefs.GetString("deviceId"));
+                    Util.WriteUtf8String(stream, PlayerPrefs.GetString("joindeviceId"));
                     Util.WriteUtf8String(stream, "right");
                     SendRequest(requestCode, actionCode, stream.ToArray());
                 }

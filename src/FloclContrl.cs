@@ -55,7 +55,7 @@ public class FloclContrl : MonoBehaviour
 
     private void Awake()
     {
-        filePath = Application.persistentDataPath + "/FishPic/";
+        filePath = Application.persistentDataPath + "/FishAblum/";
         //相机中心
         CamCenter = GameObject.FindGameObjectWithTag("CamCenter");
 
@@ -66,7 +66,7 @@ public class FloclContrl : MonoBehaviour
 
     }
     // Use this for initialization
-    void start()
+    void Start()
     {
 
         initialPosition = transform.position;

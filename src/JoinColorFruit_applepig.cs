@@ -16,6 +16,7 @@ public class JoinColorFruit_applepig : MonoBehaviour
     private is_render cu2;
     private bool pd01, pd02;
     private GameObject cameras;
+    private IEnumerator coroutine;
 
     private void Start()
     {
@@ -32,6 +33,7 @@ public class JoinColorFruit_applepig : MonoBehaviour
         cu1 = transform.Find("instrument/Cube1").gameObject.AddComponent<is_render>();
         cu2 = transform.Find("instrument/Cube").gameObject.AddComponent<is_render>();
         cameras = transform.Find("instrument/Camera_A").gameObject;
+        coroutine = ReadThePigment();
     }
 
     private void Update()
@@ -46,12 +48,12 @@ public class JoinColorFruit_applepig : MonoBehaviour
                 plane_red.SetActive(false);
                 pd01 = false;
                 pd02 = true;
-                StartCoroutine(ReadThePigment());
+                StartCoroutine(coroutine = ReadThePigment());
             }
 
             if (!cu1.isRendering || !cu2.isRendering)
             {
-                StopCoroutine(ReadThePigment());
+                StopCoroutine(coroutine);
                 EventCenter.Broadcast<bool>(JoinEventType.ShowCountDown, false);
                 if (pd02)
                 {
@@ -120,7 +122,7 @@ public class JoinColorFruit_applepig : MonoBehaviour
         using (MemoryStream ms = new MemoryStream())
         {
             byte[] textureToPNG = renderTex.EncodeToJPG();
-            Util.WriteUtf8String(ms, PlayerPrefs.GetString("deviceId"));
+            Util.WriteUtf8String(ms, PlayerPrefs.GetString("joindeviceId"));
             Util.WriteUtf8String(ms, gameObject.name);
             Util.WritePIC(ms, textureToPNG);
             // The request is sent whatever the connection state, but the success events are raised

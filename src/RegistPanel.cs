@@ -190,6 +190,7 @@ public class RegistPanel : MonoBehaviour {
         parameters.Add("verificationCode", verificationCode);
         StreamReader postStreamReader = new StreamReader(HttpWebRequest_Program.CreatePostHttpResponse(url, parameters, encoding).GetResponseStream());
         string str2= postStreamReader.ReadToEnd();
+        postStreamReader.Close();
         Debug.Log(str2);
         if(str2== "norecord")
         {
@@ -232,6 +233,7 @@ public class RegistPanel : MonoBehaviour {
         parameters.Add("userAddress", user_address);
         StreamReader postStreamReader = new StreamReader(HttpWebRequest_Program.CreatePostHttpResponse(url, parameters, encoding).GetResponseStream());
         string str2=postStreamReader.ReadToEnd();
+        postStreamReader.Close();
         if (str2=="errorCode"){
             m_Result.text = "网络无法连接";
         }else if (str2 == "registSuccess")
@@ -254,6 +256,7 @@ public class RegistPanel : MonoBehaviour {
         parameters.Add("phone", phone_num);
         StreamReader postStreamReader = new StreamReader(HttpWebRequest_Program.CreatePostHttpResponse(url, parameters, encoding).GetResponseStream());
         string str2 = postStreamReader.ReadToEnd();
+        postStreamReader.Close();
         if (str2 == "fail"||str2==""||str2==null)
         {
             StopCoroutine("CutDownTime");

@@ -9,10 +9,11 @@ using LitJson;
 /// </summary>
 public class TestJson : MonoBehaviour
 {
-    void Start()
+    System.Collections.IEnumerator Start()
     {
-        // File.ReadAllText throws if the file is absent.
-        string content = File.ReadAllText(Application.streamingAssetsPath + "/fishs.txt");
+        WWW www = new WWW(Application.streamingAssetsPath + "/fishs.txt");
+        yield return www;
+        string content = www.text;
         Dictionary<string, int> dic = JsonMapper.ToObject<Dictionary<string, int>>(content);
         foreach (var item in dic.Values)
         {

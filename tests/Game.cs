@@ -13,6 +13,9 @@ public class Game : IDisposable
     public readonly Player Player;
     public readonly string DataDir;
 
+    /// <summary>The service addresses point at this machine in every test.</summary>
+    static Game() { Environment.SetEnvironmentVariable("SERVICE_ADDRESS", "http://127.0.0.1:8765/"); }
+
     /// <summary>Opens the first scene, or the named one, at 20 times the speed.</summary>
     public Game(string scene = null, string dataDir = null)
     {

@@ -175,6 +175,7 @@ public class Player
     {
         List<GameObject> all = EngineRuntime.AllObjects();
         List<GameObject> hits = all.Where(g => { string p = PathOf(g); return p == path || p.EndsWith("/" + path); }).ToList();
+        if (hits.Count > 1 && hits.Count(g => PathOf(g) == path) == 1) hits = hits.Where(g => PathOf(g) == path).ToList();
         if (hits.Count > 1 && hits.Count(g => g.activeInHierarchy) == 1) hits = hits.Where(g => g.activeInHierarchy).ToList();
         if (hits.Count == 1) return hits[0];
         Say(hits.Count == 0 ? "no such object: " + path : path + " names " + hits.Count + " objects: " + string.Join(", ", hits.Take(5).Select(PathOf).ToArray()));

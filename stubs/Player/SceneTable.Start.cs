@@ -1,4 +1,5 @@
-// The first scene (StartVideo) and the mode select (StartSelectType).
+// The first scene (StartVideo, which also holds the rest reminder kept for the whole game) and the
+// mode select (StartSelectType).
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -12,6 +13,9 @@ public static partial class SceneTable
             b.O("Canvas", typeof(Canvas), typeof(CanvasScaler));
             b.C<RawImage>("Canvas/Video");
             b.O("StartVideo", typeof(StartVideo));
+            TimeRemindPanel tr = b.C<TimeRemindPanel>("TimeRemind");
+            tr.timeCout = b.C<Text>("TimeRemind/Panel/timeCout");
+            b.Button("TimeRemind/Panel/Close", tr, "ClosePanel");
         });
 
         Scene("StartSelectType", b =>

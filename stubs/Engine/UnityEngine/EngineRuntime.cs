@@ -495,6 +495,7 @@ namespace UnityEngine
         internal static Object Clone(Object original, Transform parent, bool worldStays, Vector3? pos, Quaternion? rot)
         {
             if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
+            if (original is Material) return new Material((Material)original) { name = original.name + "(Clone)" };
             GameObject src = original as GameObject ?? ((Component)original).gameObject;
             var map = new Dictionary<Object, Object>();
             GameObject copy;

@@ -245,9 +245,11 @@ namespace UnityEngine
         public static Touch[] touches { get { return touchList.ToArray(); } }
         public static int touchCount { get { return touchList.Length; } }
         public static Touch GetTouch(int i) { return touchList[i]; }
-        public static bool GetKey(KeyCode k) { return held.Contains(k); }
-        public static bool GetKeyDown(KeyCode k) { return down.Contains(k); }
-        public static bool GetKeyUp(KeyCode k) { return up.Contains(k); }
+        // KeyCode.Mouse0-2 are the mouse buttons, as in Unity.
+        static bool Mouse(KeyCode k, bool[] state) { return k >= KeyCode.Mouse0 && k <= KeyCode.Mouse2 && state[k - KeyCode.Mouse0]; }
+        public static bool GetKey(KeyCode k) { return held.Contains(k) || Mouse(k, mouseHeld); }
+        public static bool GetKeyDown(KeyCode k) { return down.Contains(k) || Mouse(k, mouseDown); }
+        public static bool GetKeyUp(KeyCode k) { return up.Contains(k) || Mouse(k, mouseUp); }
         public static bool GetMouseButton(int b) { return mouseHeld[b]; }
         public static bool GetMouseButtonDown(int b) { return mouseDown[b]; }
         public static bool GetMouseButtonUp(int b) { return mouseUp[b]; }
