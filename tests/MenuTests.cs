@@ -116,7 +116,7 @@ public class MenuTests
         using (Game g = Menu(Fish("Clownfish", 10)))
         {
             File.WriteAllBytes(Path.Combine(g.DataDir, "FishAblum/Clownfish.jpg"), new Texture2D(64, 32).EncodeToJPG());
-            g.Run("wait 0.5");
+            for (int i = 0; i < 100 && !g.Log.Contains("Clownfish--------"); i++) { g.Run("wait 0.1"); System.Threading.Thread.Sleep(20); }
             Assert.Contains("Clownfish--------小丑鱼", g.Log);
             g.Run("click BtnAlbum", "wait 0.3");
             string album = g.Show("Album");

@@ -465,7 +465,7 @@ namespace UnityEngine
 
     /// <summary>
     /// Reads jar:file://&lt;dataPath&gt;!/assets/... from dataPath's assets folder, as Unity does inside an
-    /// APK; file:// from disk; http(s) through System.Net. It finishes on a worker thread.
+    /// APK, and file:// from disk, at once; http(s) through System.Net on a worker thread.
     /// </summary>
     public class WWW : CustomYieldInstruction, IDisposable
     {
@@ -478,7 +478,8 @@ namespace UnityEngine
         public WWW(string url, byte[] postData)
         {
             this.url = url;
-            ThreadPool.QueueUserWorkItem(_ => Fetch(postData));
+            if (url.StartsWith("jar:file://") || url.StartsWith("file://")) Fetch(postData);
+            else ThreadPool.QueueUserWorkItem(_ => Fetch(postData));
         }
         void Fetch(byte[] post)
         {
