@@ -172,11 +172,7 @@ namespace ExcelParser
                 dic.Add(bean.ID, bean);
             }
 
-            idDataDic.Clear();
-            foreach (var item in dic)
-            {
-                idDataDic.Add(item.Key, item.Value);
-            }
+            idDataDic = dic;
             return true;
         }
 

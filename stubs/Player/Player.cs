@@ -113,8 +113,8 @@ public class Player
                         Drag(p[0], F(p[1]), F(p[2]));
                         break;
                     }
-                case "touch": { string[] p = Args(rest, 2); Fingers(1, new Vector2(F(p[0]), F(p[1])), 6); break; }
-                case "swipe": { string[] p = Args(rest, 2); Fingers(1, new Vector2(F(p[0]), F(p[1])), 3); break; }
+                case "touch": { string[] p = Args(rest, 2); Fingers(new Vector2(F(p[0]), F(p[1])), 6); break; }
+                case "swipe": { string[] p = Args(rest, 2); Fingers(new Vector2(F(p[0]), F(p[1])), 3); break; }
                 case "pinch": Pinch(F(rest)); break;
                 case "key":
                     {
@@ -173,12 +173,12 @@ public class Player
     /// <summary>A full path from a root, or any tail of one that names a single object; active ones first.</summary>
     public GameObject Find(string path)
     {
-        List<GameObject> all = EngineRuntime.AllObjects();
-        List<GameObject> hits = all.Where(g => { string p = PathOf(g); return p == path || p.EndsWith("/" + path); }).ToList();
-        if (hits.Count > 1 && hits.Count(g => PathOf(g) == path) == 1) hits = hits.Where(g => PathOf(g) == path).ToList();
+        var paths = EngineRuntime.AllObjects().ToDictionary(g => g, PathOf);
+        List<GameObject> hits = paths.Keys.Where(g => paths[g] == path || paths[g].EndsWith("/" + path)).ToList();
+        if (hits.Count > 1 && hits.Count(g => paths[g] == path) == 1) hits = hits.Where(g => paths[g] == path).ToList();
         if (hits.Count > 1 && hits.Count(g => g.activeInHierarchy) == 1) hits = hits.Where(g => g.activeInHierarchy).ToList();
         if (hits.Count == 1) return hits[0];
-        Say(hits.Count == 0 ? "no such object: " + path : path + " names " + hits.Count + " objects: " + string.Join(", ", hits.Take(5).Select(PathOf).ToArray()));
+        Say(hits.Count == 0 ? "no such object: " + path : path + " names " + hits.Count + " objects: " + string.Join(", ", hits.Take(5).Select(g => paths[g]).ToArray()));
         return null;
     }
 
@@ -268,7 +268,7 @@ public class Player
     }
 
     /// <summary>Fingers from the screen's centre move by delta in total over the given frames, then lift.</summary>
-    void Fingers(int count, Vector2 delta, int steps)
+    void Fingers(Vector2 delta, int steps)
     {
         Vector2 c = new Vector2(Screen.width / 2, Screen.height / 2);
         FingerFrames(steps, i => new[] { new KeyValuePair<Vector2, Vector2>(c + delta * i / steps, delta / steps) });

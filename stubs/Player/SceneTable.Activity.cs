@@ -29,12 +29,6 @@ public static partial class SceneTable
         for (int i = 0; i < pathsAndTexts.Length; i += 2) b.Text(p + pathsAndTexts[i], pathsAndTexts[i + 1]);
     }
 
-    static void UiScene(Builder b, string camera)
-    {
-        b.O(camera, typeof(Camera)).tag = "MainCamera";
-        b.O("Canvas", typeof(Canvas), typeof(CanvasScaler));
-    }
-
     static void RegisterActivity()
     {
         Scene("JoinStart", b =>

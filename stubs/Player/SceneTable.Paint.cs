@@ -9,8 +9,7 @@ public static partial class SceneTable
     {
         Scene("LoginIn", b =>
         {
-            b.O("Main Camera", typeof(Camera)).tag = "MainCamera";
-            b.O("Canvas", typeof(Canvas), typeof(CanvasScaler));
+            UiScene(b, "Main Camera");
             const string p = "Canvas/RegistPanel/";
             RegistPanel r = b.C<RegistPanel>("Canvas/RegistPanel");
             r.m_CanvasScaler = b.C<CanvasScaler>("Canvas");
@@ -28,8 +27,7 @@ public static partial class SceneTable
 
         Scene("QRCoreActive", b =>
         {
-            b.O("Main Camera", typeof(Camera)).tag = "MainCamera";
-            b.O("Canvas", typeof(Canvas), typeof(CanvasScaler));
+            UiScene(b, "Main Camera");
             const string p = "Canvas/ActiveQCodeView/";
             ActiveQCodeView v = b.C<ActiveQCodeView>("Canvas/ActiveQCodeView");
             v.e_qrController = b.C<QRCodeDecodeController>("Main Camera");

@@ -13,8 +13,7 @@ public static partial class SceneTable
     {
         Scene("ARPictureBooks", b =>
         {
-            b.O("ARCamera", typeof(Camera)).tag = "MainCamera";
-            b.O("Canvas", typeof(Canvas), typeof(CanvasScaler));
+            UiScene(b, "ARCamera");
             b.Text("Canvas/timeCount", "");
             b.O("Canvas/ARSceneManager", typeof(ARSceneManager));
             b.O("Canvas/MainPanel/Btn_Head");
@@ -45,7 +44,7 @@ public static partial class SceneTable
 
         Scene("AROcean", b =>
         {
-            b.O("ARCamera", typeof(Camera)).tag = "MainCamera";
+            UiScene(b, "ARCamera");
             GameObject center = b.O("ARCamera/CamCenter");
             center.tag = "CamCenter";
             center.transform.localPosition = new Vector3(0, 0, 20);
@@ -53,14 +52,12 @@ public static partial class SceneTable
             b.O("FishClick", typeof(FishClick));
             b.O("particle", typeof(ParticleSystem));
             b.C<AudioSource>("sound/fishclick").clip = Resources.Load<AudioClip>("Sound/fishclick");
-            b.O("Canvas", typeof(Canvas), typeof(CanvasScaler));
             b.Button("Canvas/ARback", b.C<ARback>("Canvas/ARback"), "Back");
         });
 
         Scene("PhotoScence", b =>
         {
-            b.O("ARCamera", typeof(Camera)).tag = "MainCamera";
-            b.O("Canvas", typeof(Canvas), typeof(CanvasScaler));
+            UiScene(b, "ARCamera");
             PhotoBtn s = b.C<PhotoBtn>("Canvas/PhotoBtn");
             s.MainUI = b.O("Canvas/BG");
             b.O("Canvas/BG/Seting/SetMain/close");

@@ -9,8 +9,7 @@ public static partial class SceneTable
     {
         Scene("StartVideo", b =>
         {
-            b.O("Main Camera", typeof(Camera)).tag = "MainCamera";
-            b.O("Canvas", typeof(Canvas), typeof(CanvasScaler));
+            UiScene(b, "Main Camera");
             b.C<RawImage>("Canvas/Video");
             b.O("StartVideo", typeof(StartVideo));
             TimeRemindPanel tr = b.C<TimeRemindPanel>("TimeRemind");
@@ -20,8 +19,7 @@ public static partial class SceneTable
 
         Scene("StartSelectType", b =>
         {
-            b.O("Main Camera", typeof(Camera)).tag = "MainCamera";
-            b.O("Canvas", typeof(Canvas), typeof(CanvasScaler));
+            UiScene(b, "Main Camera");
             SelectType s = b.C<SelectType>("Canvas/SelectType");
             s.m_BtnPaint = b.Button("Canvas/SelectType/m_BtnPaint");
             s.m_BtnActive = b.Button("Canvas/SelectType/m_BtnActive");

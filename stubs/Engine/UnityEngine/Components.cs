@@ -335,8 +335,7 @@ namespace UnityEngine
         public void Play() { if (!enabled || !gameObject.activeInHierarchy) return; playing = true; startedAt = Time.time; }
         public void Play(ulong delay) { Play(); }
         public void PlayOneShot(AudioClip c) { PlayOneShot(c, 1); }
-        public void PlayOneShot(AudioClip c, float volumeScale) { if (!enabled || !gameObject.activeInHierarchy) return; clip = clip ?? c; lastOneShot = c; playing = true; startedAt = Time.time; }
-        public AudioClip lastOneShot { get; private set; }
+        public void PlayOneShot(AudioClip c, float volumeScale) { if (!enabled || !gameObject.activeInHierarchy) return; clip = clip ?? c; playing = true; startedAt = Time.time; }
         public void Stop() { playing = false; }
         public void Pause() { playing = false; }
         public void UnPause() { playing = true; }

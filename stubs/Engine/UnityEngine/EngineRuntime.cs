@@ -31,14 +31,12 @@ namespace UnityEngine
         public static string ResourcesPath { get { return Path.Combine(DataPath, "Resources"); } }
         public static bool QuitRequested;
         public static int FrameCount { get; private set; }
-        public static event Action<string> SceneLoaded;
 
         internal static SceneData Active = new SceneData { name = "" };
         internal static readonly SceneData Keep = new SceneData { name = "DontDestroyOnLoad" };
         internal static int MainThreadId = System.Threading.Thread.CurrentThread.ManagedThreadId;
         static int building;
         static SceneData buildTarget;
-        static bool buildingAsset;
         static string pendingScene;
         static float fixedAcc;
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
@@ -50,7 +48,6 @@ namespace UnityEngine
         class Invocation { public MonoBehaviour owner; public string method; public float at, repeat; }
 
         public static string ActiveSceneName { get { return Active.name; } }
-        public static bool IsMainThread { get { return System.Threading.Thread.CurrentThread.ManagedThreadId == MainThreadId; } }
 
         /// <summary>Forgets every object and pending work, for a fresh start (each test).</summary>
         public static void Reset()
@@ -76,40 +73,35 @@ namespace UnityEngine
             contacts.Clear();
             Active = new SceneData { name = name };
             Time.LevelLoaded();
-            bool ok;
-            int saved = building; SceneData savedTarget = buildTarget; bool savedAsset = buildingAsset;
-            building++; buildTarget = Active; buildingAsset = false;
-            try { ok = SceneBuilder != null && SceneBuilder(name); }
-            finally { building = saved; buildTarget = savedTarget; buildingAsset = savedAsset; }
-            if (!ok) Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings");
-            List<GameObject> all = Active.roots.SelectMany(Subtree).ToList();
+            if (!Build(Active, () => SceneBuilder != null && SceneBuilder(name)))
+                Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings");
+            WireAndWake(Active.roots.SelectMany(Subtree).ToList());
+        }
+
+        /// <summary>Runs make with the objects it makes going into target (null: a prefab asset), and no life cycle yet.</summary>
+        static T Build<T>(SceneData target, Func<T> make)
+        {
+            int saved = building; SceneData savedTarget = buildTarget;
+            building++; buildTarget = target;
+            try { return make(); }
+            finally { building = saved; buildTarget = savedTarget; }
+        }
+
+        /// <summary>Builds the prefab asset at a Resources path, or a blank object named after it when the table has none; asset objects belong to no scene and get no life cycle.</summary>
+        internal static GameObject BuildAsset(string path, string name)
+        {
+            return Build(null, () => (PrefabBuilder == null ? null : PrefabBuilder(path)) ?? new GameObject(name));
+        }
+
+        static void WireAndWake(List<GameObject> all)
+        {
             foreach (GameObject g in all) foreach (MonoBehaviour m in g.components.OfType<MonoBehaviour>().ToList()) Wire(m);
             foreach (GameObject g in all) WakeObject(g);
-            if (SceneLoaded != null) SceneLoaded(name);
-        }
-
-        /// <summary>Builds a prefab asset: its objects belong to no scene and get no life cycle.</summary>
-        internal static GameObject BuildAsset(string path)
-        {
-            if (PrefabBuilder == null) return null;
-            int saved = building; SceneData savedTarget = buildTarget; bool savedAsset = buildingAsset;
-            building++; buildTarget = null; buildingAsset = true;
-            try { return PrefabBuilder(path); }
-            finally { building = saved; buildTarget = savedTarget; buildingAsset = savedAsset; }
-        }
-
-        internal static GameObject BuildAssetBlank(string name)
-        {
-            int saved = building; SceneData savedTarget = buildTarget; bool savedAsset = buildingAsset;
-            building++; buildTarget = null; buildingAsset = true;
-            try { return new GameObject(name); }
-            finally { building = saved; buildTarget = savedTarget; buildingAsset = savedAsset; }
         }
 
         internal static void Register(GameObject g)
         {
             SceneData target = building > 0 ? buildTarget : Active;
-            if (building > 0 && buildingAsset) target = null;
             g.scene = target;
             if (target != null) target.roots.Add(g);
         }
@@ -334,7 +326,7 @@ namespace UnityEngine
         static void CallAll(string name)
         {
             foreach (MonoBehaviour m in LiveBehaviours())
-                if (m.started && m.isActiveAndEnabled && !m.destroyed && FindMethod(m.GetType(), name, 0) != null) Call(m, name);
+                if (m.started && m.isActiveAndEnabled && !m.destroyed) Call(m, name);
         }
 
         // ---------- the frame ----------
@@ -346,7 +338,6 @@ namespace UnityEngine
             Input.BeginFrame();
             RunStarts();
             fixedAcc += Time.deltaTime;
-            float frameDelta = Time.deltaTime;
             while (fixedAcc >= Time.fixedDeltaTime && Time.timeScale > 0)
             {
                 fixedAcc -= Time.fixedDeltaTime;
@@ -498,30 +489,22 @@ namespace UnityEngine
             if (original is Material) return new Material((Material)original) { name = original.name + "(Clone)" };
             GameObject src = original as GameObject ?? ((Component)original).gameObject;
             var map = new Dictionary<Object, Object>();
-            GameObject copy;
-            int saved = building; SceneData savedTarget = buildTarget; bool savedAsset = buildingAsset;
-            building++; buildTarget = building > 1 && savedAsset ? null : (building > 1 ? savedTarget : Active); buildingAsset = building > 1 && savedAsset;
-            try
+            GameObject copy = Build(building > 0 ? buildTarget : Active, () =>
             {
-                copy = CopyTree(src, map);
-                copy.name = src.name + "(Clone)";
+                GameObject c = CopyTree(src, map);
+                c.name = src.name + "(Clone)";
                 foreach (var pair in map.ToList())
                     if (pair.Key is Component && !(pair.Key is Transform)) CopyFields((Component)pair.Key, (Component)pair.Value, map);
                 if (parent != null)
                 {
-                    Reparent(copy, parent.gameObject);
-                    if (worldStays) { copy.transform.position = src.transform.position; copy.transform.rotation = src.transform.rotation; }
+                    Reparent(c, parent.gameObject);
+                    if (worldStays) { c.transform.position = src.transform.position; c.transform.rotation = src.transform.rotation; }
                 }
-                if (pos.HasValue) copy.transform.position = pos.Value;
-                if (rot.HasValue) copy.transform.rotation = rot.Value;
-            }
-            finally { building = saved; buildTarget = savedTarget; buildingAsset = savedAsset; }
-            if (building == 0 && InWorld(copy))
-            {
-                List<GameObject> all = Subtree(copy).ToList();
-                foreach (GameObject g in all) foreach (MonoBehaviour m in g.components.OfType<MonoBehaviour>().ToList()) Wire(m);
-                foreach (GameObject g in all) WakeObject(g);
-            }
+                if (pos.HasValue) c.transform.position = pos.Value;
+                if (rot.HasValue) c.transform.rotation = rot.Value;
+                return c;
+            });
+            if (building == 0 && InWorld(copy)) WireAndWake(Subtree(copy).ToList());
             return original is GameObject ? copy : map[original];
         }
 

@@ -103,7 +103,6 @@ namespace UnityEngine
             }
         }
         public bool isStatic;
-        public UnityEngine.SceneManagement.Scene sceneRef { get { return new UnityEngine.SceneManagement.Scene(scene); } }
 
         public void SetActive(bool value)
         {

@@ -189,8 +189,7 @@ namespace UnityEngine
             }
             else if (type == typeof(GameObject) || type == typeof(Object))
             {
-                o = EngineRuntime.BuildAsset(path);
-                if (o == null) { o = EngineRuntime.BuildAssetBlank(name); }
+                o = EngineRuntime.BuildAsset(path, name);
             }
             else if (typeof(Component).IsAssignableFrom(type))
             {

@@ -30,8 +30,7 @@ namespace UnityEngine.Events
                 Object target = persistent[i].Key;
                 if (target == null) continue;
                 object arg = persistentArgs[i] ?? dynamicArg;
-                MethodInfo mi = target.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
-                    .FirstOrDefault(m => m.Name == persistent[i].Value && m.GetParameters().Length == (arg == null ? 0 : 1));
+                MethodInfo mi = EngineRuntime.FindMethod(target.GetType(), persistent[i].Value, arg == null ? 0 : 1);
                 if (mi == null) { Debug.LogError("Missing method " + persistent[i].Value + " on " + target.name); continue; }
                 try { mi.Invoke(target, arg == null ? null : new[] { arg }); }
                 catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
