@@ -25,6 +25,11 @@ public class BaseRequest : MonoBehaviour
         gameFacade.AddRequest(requestCode, this);
     }
 
+    public virtual void OnDestroy()
+    {
+        gameFacade.RemoveRequest(requestCode);
+    }
+
     public virtual void OnHandleResponse(RequestCode requestCode, ActionCode actionCode, byte[] data)
     {
     }

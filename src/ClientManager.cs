@@ -55,9 +55,8 @@ public class ClientManager : BaseManager
     {
         try
         {
-            // EndConnect is never called here, so a non-null socket does not by itself mean the
-            // connect succeeded.
             client = ar.AsyncState as Socket;
+            client.EndConnect(ar);
 
             if (client != null)
             {
@@ -72,6 +71,7 @@ public class ClientManager : BaseManager
         catch (Exception e)
         {
             Debug.LogError("连接失败：" + e);
+            EventCenter.Broadcast(JoinEventType.ShowResult, false);
         }
         finally
         {

@@ -130,6 +130,14 @@ public class GameFacade : MonoBehaviour
         requetM.AddReuset(code, request);
     }
     /// <summary>
+    /// 移除RequestC
+    /// </summary>
+    /// <param name="code">操作码</param>
+    public void RemoveRequest(RequestCode code)
+    {
+        requetM.Remove(code);
+    }
+    /// <summary>
     /// 向服务器发发送请求
     /// </summary>
     /// <param name="requestCode">请求码</param>

@@ -115,6 +115,13 @@ public class ActivityTests
             Assert.False(qr.IsWorking);
             Assert.True(a.Active("ParticleCamera"));
             Assert.False(a.Blocks("MainScanPanel(Clone)"));
+            a.Run("click scan", "scan 127.0.0.2", "wait 0.5");
+            Assert.Equal(1, a.Scale("resultFaild"));
+            Assert.Equal(0, a.Scale("resultSucess"));
+            Assert.False(a.Active("AR"));
+            a.Run("click resultFaild/Reconnect", "wait 0.3", "scan 127.0.0.1", "wait 0.5");
+            Assert.True(a.Hears("phone connected"));
+            Assert.Equal(1, a.Scale("resultSucess"));
         }
     }
 
@@ -296,6 +303,14 @@ public class ActivityTests
             a.Run("gyro 0 0 1", "wait 0.3", "gyro 0 0 0");
             Assert.Equal("la", a.G.Get<Animator>("FishingRod").State);
             Assert.True(a.HearsId("SendGroy", " \"la\""));
+            a.Run("send SendGroy Fishing");
+            Assert.True(a.Until(() => a.Scale("sucessFishing") > 0.3f));
+            a.Run("drop");
+            Assert.True(a.Until(() => a.G.Log.Contains("连接失败")));
+            a.Run("wait 0.3", "click againConnect", "wait 0.1");
+            Thread.Sleep(200); // Main's panel subscribes on the thread pool
+            a.Run("click scan", "scan 127.0.0.1", "wait 0.5", "click goAR", "wait 0.1", "click fishing", "wait 0.1");
+            Assert.DoesNotContain("same key", a.G.Log);
             a.Run("send SendGroy Fishing");
             Assert.True(a.Until(() => a.Scale("sucessFishing") > 0.3f));
         }
