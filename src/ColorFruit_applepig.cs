@@ -72,17 +72,17 @@ public class ColorFruit_applepig : MonoBehaviour
             pd02 = false;
             StartCoroutine(coroutine);
         }
-        // Losing either cube cancels the countdown. Until the model has been shown, it also resets
-        // the UI.
+        // Losing either cube cancels the countdown. If this page's countdown was running and the
+        // model has not been shown, it also resets the shared UI, once per loss.
         if (!(cu1.isRendering && cu2.isRendering))
         {
             StopCoroutine(coroutine);
             isStopped = true;
-            if (!hadShowModel)
+            if (!hadShowModel && !pd01)
             {
                 again();
+                DefaultTrackableEventHandler.timeCount.text = "";
             }
-            DefaultTrackableEventHandler.timeCount.text = "";
             // pd02 makes the red frame appear once per loss instead of every frame.
             if (pd02)
             {

@@ -54,7 +54,6 @@ public class JoinColorFruit_applepig : MonoBehaviour
             if (!cu1.isRendering || !cu2.isRendering)
             {
                 StopCoroutine(coroutine);
-                EventCenter.Broadcast<bool>(JoinEventType.ShowCountDown, false);
                 if (pd02)
                 {
                     EventCenter.Broadcast<bool>(JoinEventType.ShowCountDown, false);

@@ -56,12 +56,10 @@ public class SharkControl : MonoBehaviour
         eatParticle = transform.Find("eat fish/greenFireExplosion").GetComponent<ParticleSystem>();
         //获取移动脚本
         sharkMove = GetComponent<SharkMove>();
-        //寻食
-        SharkEatFish();
     }
 
     /// <summary>
-    /// A reactivated shark starts with a full bar and a hit count of zero.
+    /// A reactivated shark starts with a full bar, a hit count of zero and a new hunt.
     /// </summary>
     private void OnEnable()
     {
@@ -69,6 +67,8 @@ public class SharkControl : MonoBehaviour
         m_bood.fillAmount = 1;
         bood = 1;
         hitcount = 0;
+        //寻食
+        SharkEatFish();
     }
 
     /// <summary>
@@ -87,8 +87,8 @@ public class SharkControl : MonoBehaviour
     /// <returns></returns>
     private IEnumerator FindNearFish()
     {
-        // The wait comes before the scan, so the first hunt begins 5 seconds after Start and then
-        // repeats every 5 seconds.
+        // The wait comes before the scan, so the first hunt begins 5 seconds after the shark is
+        // enabled and then repeats every 5 seconds.
         yield return new WaitForSeconds(5f);
         Transform firstFish = null;
 

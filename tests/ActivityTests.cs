@@ -174,6 +174,14 @@ public class ActivityTests
             Assert.True(a.Active("GOInteraction"));
             Assert.True(File.Exists(Path.Combine(a.G.DataDir, "FishPic/Clownfish.jpg")));
             Assert.Equal("[\"Clownfish\"]", File.ReadAllText(Path.Combine(a.G.DataDir, "FishPic/fish.txt")));
+            a.Run("click SucessUpdataFish/close", "lose ImageTargetClownfish", "track ImageTargetTurtle", "wait 0.3");
+            Assert.True(a.Active("CountDown"));
+            a.Run("wait 1.2");
+            Assert.True(a.HearsId("Drawing SendChartlet", " \"Turtle\" <picture "));
+            Assert.Equal("[\"Clownfish\",\"Turtle\"]", File.ReadAllText(Path.Combine(a.G.DataDir, "FishPic/fish.txt")));
+            a.Run("click SucessUpdataFish/close", "click back", "wait 0.5");
+            Assert.NotNull(a.G.Find("Clownfish(Clone)"));
+            Assert.NotNull(a.G.Find("Turtle(Clone)"));
         }
     }
 
@@ -183,8 +191,8 @@ public class ActivityTests
         using (Activity a = new Activity())
         {
             a.Run("click goAR", "wait 0.1", "track ImageTargetClownfish", "wait 0.5", "lose ImageTargetClownfish", "wait 2");
-            Assert.True(a.Active("instrument/red"));
-            Assert.False(a.Active("instrument/green"));
+            Assert.True(a.Active("Clownfish/instrument/red"));
+            Assert.False(a.Active("Clownfish/instrument/green"));
             Assert.False(a.Active("CountDown"));
             Assert.False(a.Active("Clownfish/Model"));
             Assert.Equal(0, a.Count("SendChartlet"));

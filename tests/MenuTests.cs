@@ -275,12 +275,13 @@ public class MenuTests
     }
 
     [Fact]
-    public void SharkEatsTheNearestFishAndHidesAfterTwentyTaps()
+    public void SharkShownAgainEatsTheNearestFishAndHidesAfterTwentyTaps()
     {
         using (Game g = Menu(Fish("Clownfish", 10)))
         {
             Assert.DoesNotContain("\n  BadShark", g.Show());
-            g.Run("click btnBadShark");
+            // Shown, hidden before its first hunt, shown again: it hunts.
+            g.Run("click btnBadShark", "click btnBadShark", "click btnBadShark");
             WaitFor(g, () => g.Log.Contains("鱼死被吃了"), 30);
             Assert.Empty(Run.allFist);
             Assert.Equal("{}", FishFile(g));

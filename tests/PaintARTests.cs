@@ -40,7 +40,14 @@ public class PaintARTests
             Assert.Contains("Btn_Head", g.Show("MainPanel"));
             using (Bitmap jpg = new Bitmap(Album(g, "Clownfish.jpg"))) Assert.Equal(new Size(512, 299), jpg.Size);
             Assert.Contains("\"Clownfish\":{\"_Name\":\"Clownfish\",\"_IP\":10", File.ReadAllText(Album(g, "fish.txt")));
-            g.Run("click ARback", "wait 0.2", "click BtnAlbum");
+            g.Run("lose ImageTarget_Clownfish", "track ImageTarget_Turtle", "wait 1.3");
+            Assert.Contains("timeCount [text \"1\"]", g.Show("timeCount"));
+            g.Run("wait 1.5");
+            Assert.True(File.Exists(Album(g, "Turtle.jpg")));
+            Assert.Contains("\"Turtle\":{\"_Name\":\"Turtle\"", File.ReadAllText(Album(g, "fish.txt")));
+            g.Run("click ARback", "wait 0.2");
+            Assert.Equal(2, Run.allFist.Count);
+            g.Run("click BtnAlbum");
             Assert.Contains("scene Menu", g.Show());
             Texture t = g.Find("FishModelParent").GetComponentInChildren<SkinnedMeshRenderer>().material.mainTexture;
             Assert.Equal(512, t.width);

@@ -7,7 +7,7 @@ using Vuforia;
 
 public static partial class SceneTable
 {
-    // The drawn fish of Main's tank (JoinFish/<name>); the AR scene's page is the first one's.
+    // The drawn fish of Main's tank (JoinFish/<name>), one page each in the AR scene.
     static readonly string[] JoinFishNames = { "Clownfish", "Turtle" };
 
     static GameObject Hidden(Builder b, string path, params Type[] components)
@@ -62,18 +62,21 @@ public static partial class SceneTable
             UiScene(b, "ARCamera");
             b.O("ARInit", typeof(ARInit));
             b.O("ScreenCapture", typeof(ScreenCapture));
-            string fish = JoinFishNames[0], t = "ImageTarget" + fish, p = t + "/" + fish + "/", i = p + "instrument/";
-            SceneTable.Set(b.C<TrackableBehaviour>(t), "mTrackableName", fish);
-            b.O(t, typeof(DefaultTrackableEventHandler));
-            b.O(t + "/" + fish, typeof(JoinColorFruit_applepig));
-            b.O(p + "Model/body", typeof(SkinnedMeshRenderer));
-            b.Off(p + "Model");
-            b.Off(i + "Plane", typeof(MeshRenderer));
-            b.Off(i + "red");
-            b.Off(i + "green");
-            b.O(i + "Cube1", typeof(MeshRenderer));
-            b.O(i + "Cube", typeof(MeshRenderer));
-            b.C<Camera>(i + "Camera_A").targetTexture = new RenderTexture(512, 299, 24);
+            foreach (string fish in JoinFishNames)
+            {
+                string t = "ImageTarget" + fish, p = t + "/" + fish + "/", i = p + "instrument/";
+                SceneTable.Set(b.C<TrackableBehaviour>(t), "mTrackableName", fish);
+                b.O(t, typeof(DefaultTrackableEventHandler));
+                b.O(t + "/" + fish, typeof(JoinColorFruit_applepig));
+                b.O(p + "Model/body", typeof(SkinnedMeshRenderer));
+                b.Off(p + "Model");
+                b.Off(i + "Plane", typeof(MeshRenderer));
+                b.Off(i + "red");
+                b.Off(i + "green");
+                b.O(i + "Cube1", typeof(MeshRenderer));
+                b.O(i + "Cube", typeof(MeshRenderer));
+                b.C<Camera>(i + "Camera_A").targetTexture = new RenderTexture(512, 299, 24);
+            }
         });
 
         Scene("Fishing", b =>

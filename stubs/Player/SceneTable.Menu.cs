@@ -9,9 +9,11 @@ using UnityEngine.UI;
 
 public static partial class SceneTable
 {
+    // The album's fish (AlbumList.txt's, each with its AlbumPrefabs/<name>), one colouring page each in ARPictureBooks.
+    static readonly string[] AlbumFishes = { "Clownfish", "Turtle", "Octopus", "Seahorse" };
+
     static void RegisterMenu()
     {
-        string[] fishes = { "Clownfish", "Turtle", "Octopus", "Seahorse" };
         Func<string, Sprite> sp = p => Resources.Load<Sprite>(p);
         Func<int, string, Sprite[]> sps = (n, p) => { Sprite[] s = new Sprite[n]; for (int i = 0; i < n; i++) s[i] = sp(p + i); return s; };
         Action<Builder, string, string> sound = (b, path, clip) => b.C<AudioSource>(path).clip = Resources.Load<AudioClip>("Sound/" + clip);
@@ -64,7 +66,7 @@ public static partial class SceneTable
             m.mUICanvas = am.mUICanvas = m.transform;
             m.m_AlbumContent = (RectTransform)b.O(a + "Scroll/Content").transform;
             am.fishBtnParent = m.m_AlbumContent;
-            foreach (string f in fishes) b.C<Image>(a + "Scroll/Content/" + f + "/icon").sprite = sp("FishIcon/" + f);
+            foreach (string f in AlbumFishes) b.C<Image>(a + "Scroll/Content/" + f + "/icon").sprite = sp("FishIcon/" + f);
             m.m_ImageTarget_xiaoChou = b.O(a + "Scroll/Content/Clownfish");
             foreach (string n in new[] { "fishTitle", "fishDesc", "fishIcon", "FishModelParent", "btn_Back", "clickAudio", "m_AudioSource_Desc" }) b.O(a + n);
             am.ma = new Material { name = "FishMaterial" };
@@ -108,9 +110,9 @@ public static partial class SceneTable
 
         });
 
-        for (int i = 0; i < fishes.Length; i++)
+        for (int i = 0; i < AlbumFishes.Length; i++)
         {
-            string f = fishes[i];
+            string f = AlbumFishes[i];
             Vector3 at = new Vector3(-3 + 2 * i, 3 - 2 * i, 20);
             Prefab("AlbumPrefabs/" + f, b =>
             {

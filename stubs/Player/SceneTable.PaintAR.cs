@@ -6,9 +6,6 @@ using Vuforia;
 
 public static partial class SceneTable
 {
-    /// <summary>The colouring book's page: its image target is ImageTarget_ and the fish's name.</summary>
-    const string PageFish = "Clownfish";
-
     static void RegisterPaintAR()
     {
         Scene("ARPictureBooks", b =>
@@ -28,18 +25,22 @@ public static partial class SceneTable
             b.Off("Canvas/ConnectFailPanel");
             b.O("Canvas/ConnectFailPanel/Btn_ReConnect");
             b.O("Canvas/ConnectFailPanel/Btn_Close");
-            // One page: a lost page's Update clears the shared countdown text every frame, so a second page would hide the "1".
-            string t = "ImageTarget_" + PageFish, p = t + "/" + PageFish;
-            b.O(t, typeof(TrackableBehaviour), typeof(DefaultTrackableEventHandler));
-            b.O(t + "/cube01", typeof(MeshRenderer), typeof(is_render));
-            b.O(t + "/cube02", typeof(MeshRenderer), typeof(is_render));
-            ColorFruit_applepig c = b.C<ColorFruit_applepig>(p);
-            b.Off(p + "/plane", typeof(MeshRenderer));
-            c.plane_red = b.O(p + "/red", typeof(MeshRenderer));
-            c.plane_green = b.O(p + "/green", typeof(MeshRenderer));
-            c.modelObj = b.O(p + "/Model");
-            b.O(p + "/Model/body", typeof(SkinnedMeshRenderer));
-            b.C<Camera>(p + "/cameras").targetTexture = new RenderTexture(512, 299, 24);
+            // One page per album fish: its image target is ImageTarget_ and the fish's name.
+            foreach (string fish in AlbumFishes)
+            {
+                string t = "ImageTarget_" + fish, p = t + "/" + fish;
+                b.O(t, typeof(TrackableBehaviour), typeof(DefaultTrackableEventHandler));
+                ColorFruit_applepig c = b.C<ColorFruit_applepig>(p);
+                c.cube01 = b.O(t + "/cube01", typeof(MeshRenderer), typeof(is_render));
+                c.cube02 = b.O(t + "/cube02", typeof(MeshRenderer), typeof(is_render));
+                c.plane = b.Off(p + "/plane", typeof(MeshRenderer));
+                c.plane_red = b.O(p + "/red", typeof(MeshRenderer));
+                c.plane_green = b.O(p + "/green", typeof(MeshRenderer));
+                c.modelObj = b.O(p + "/Model");
+                b.O(p + "/Model/body", typeof(SkinnedMeshRenderer));
+                c.cameras = b.O(p + "/cameras");
+                b.C<Camera>(p + "/cameras").targetTexture = new RenderTexture(512, 299, 24);
+            }
         });
 
         Scene("AROcean", b =>
