@@ -116,7 +116,7 @@ public class ActiveQCodeView : MonoBehaviour {
 
     public string GetServiceIP()
     {
-        string url = CommonConfig.GetServiceIP();
+        string url = CommonConfig.ServiceAddress("https://activation.example/");
         return url;
     }
 }

@@ -75,7 +75,7 @@ public class StartVideo : MonoBehaviour
     public string GetServiceIP()
     {
 
-        return CommonConfig.GetServiceIP();
+        return CommonConfig.ServiceAddress("https://service.example/");
 
 
     }

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
 public class TestAudio1 : MonoBehaviour
@@ -95,7 +96,7 @@ public class TestAudio1 : MonoBehaviour
     //发送录制数据
     public void SendVoice(GameObject go)
     {
-        // Length is in seconds, so only clips longer than one second are encoded.
+        // Length is in seconds, so only clips longer than one second are saved.
         if (clips != null && clips.length > 1)
         {
             SaveRecord(clips);
@@ -109,7 +110,9 @@ public class TestAudio1 : MonoBehaviour
     //保存录音
     private byte[] SaveRecord(AudioClip clip)
     {
-        return WavUtility.FromAudioClip(clip);
+        byte[] wav = WavUtility.FromAudioClip(clip);
+        File.WriteAllBytes(Application.persistentDataPath + "/record.wav", wav);
+        return wav;
     }
 
    

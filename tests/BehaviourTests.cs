@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using System.Text;
 using UnityEngine;
 using UnityEngine.UI;
@@ -27,11 +26,11 @@ public class BehaviourTests
             Assert.False(Microphone.IsRecording(null));
             Assert.Contains("audio [playing Microphone]", g.Run("click start", "show"));
             Assert.DoesNotContain("[exception]", g.Run("click send"));
-            byte[] wav = (byte[])typeof(TestAudio1).GetMethod("SaveRecord", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(a, new object[] { a.clips });
+            byte[] wav = File.ReadAllBytes(Path.Combine(g.DataDir, "record.wav"));
             Assert.Equal("RIFF", Encoding.ASCII.GetString(wav, 0, 4));
             Assert.Equal(8000, BitConverter.ToInt32(wav, 24));
             Assert.Equal(16, BitConverter.ToInt16(wav, 34));
-            Assert.Equal(44 + a.clips.samples * 2, wav.Length);
+            Assert.Equal(44 + 80000 * 2, wav.Length);
         }
     }
 

@@ -113,8 +113,9 @@ public class Player
                         Drag(p[0], F(p[1]), F(p[2]));
                         break;
                     }
-                case "touch": { string[] p = Args(rest, 2); Fingers(new Vector2(F(p[0]), F(p[1])), 6); break; }
-                case "swipe": { string[] p = Args(rest, 2); Fingers(new Vector2(F(p[0]), F(p[1])), 3); break; }
+                case "touch": { string[] p = Args(rest, 2); Fingers(new Vector2(F(p[0]), F(p[1])), 6, 1); break; }
+                case "touch2": { string[] p = Args(rest, 2); Fingers(new Vector2(F(p[0]), F(p[1])), 6, 2); break; }
+                case "swipe": { string[] p = Args(rest, 2); Fingers(new Vector2(F(p[0]), F(p[1])), 3, 1); break; }
                 case "pinch": Pinch(F(rest)); break;
                 case "key":
                     {
@@ -267,11 +268,15 @@ public class Player
         Settle();
     }
 
-    /// <summary>Fingers from the screen's centre move by delta in total over the given frames, then lift.</summary>
-    void Fingers(Vector2 delta, int steps)
+    /// <summary>
+    /// Fingers from the screen's centre (two are 200 pixels apart) move together by delta in total
+    /// over the given frames, then lift.
+    /// </summary>
+    void Fingers(Vector2 delta, int steps, int count)
     {
-        Vector2 c = new Vector2(Screen.width / 2, Screen.height / 2);
-        FingerFrames(steps, i => new[] { new KeyValuePair<Vector2, Vector2>(c + delta * i / steps, delta / steps) });
+        Vector2 c = new Vector2(Screen.width / 2 - 100 * (count - 1), Screen.height / 2);
+        FingerFrames(steps, i => Enumerable.Range(0, count)
+            .Select(n => new KeyValuePair<Vector2, Vector2>(c + new Vector2(200 * n, 0) + delta * i / steps, delta / steps)).ToArray());
     }
 
     /// <summary>Two fingers move apart by d pixels in all (together when d is negative).</summary>
@@ -339,7 +344,7 @@ public class Player
         if (f != null) f.SetValue(c, v); else pi.SetValue(c, v, null);
     }
 
-    /// <summary>The screen: active objects with their texts, scale, fades, fills, sprites, sounds, particles and animations.</summary>
+    /// <summary>The screen: active objects with their texts, scale, fades, fills, sprites, sounds, particles and animations; one named object also with its position and rotation.</summary>
     public void Show(string path)
     {
         var sb = new StringBuilder();
@@ -349,6 +354,7 @@ public class Player
             GameObject g = Find(path);
             if (g == null) return;
             roots = new[] { g };
+            sb.AppendLine("position " + g.transform.position + " rotation " + g.transform.eulerAngles);
         }
         else
         {

@@ -39,8 +39,9 @@ public static partial class SceneTable
             AudioSource bg = b.C<AudioSource>("GameRoot/bgSound");
             bg.clip = Resources.Load<AudioClip>("Sound/bg");
             bg.loop = true;
-            b.C<AudioSource>("GameRoot/clickSound").clip = Resources.Load<AudioClip>("Sound/click");
-            b.C<AudioSource>("GameRoot/otherVoice");
+            AudioSource click = b.C<AudioSource>("GameRoot/clickSound");
+            click.clip = Resources.Load<AudioClip>("Sound/click");
+            click.playOnAwake = b.C<AudioSource>("GameRoot/otherVoice").playOnAwake = false;   // SoundPlay plays them
             b.O("GameRoot/FishParticle", typeof(PlayParticle));
             b.O("GameRoot/FishParticle/bubbles", typeof(ParticleSystem));
             b.O("GameRoot/FishParticle/light", typeof(ParticleSystem));

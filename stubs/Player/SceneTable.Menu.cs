@@ -16,7 +16,12 @@ public static partial class SceneTable
     {
         Func<string, Sprite> sp = p => Resources.Load<Sprite>(p);
         Func<int, string, Sprite[]> sps = (n, p) => { Sprite[] s = new Sprite[n]; for (int i = 0; i < n; i++) s[i] = sp(p + i); return s; };
-        Action<Builder, string, string> sound = (b, path, clip) => b.C<AudioSource>(path).clip = Resources.Load<AudioClip>("Sound/" + clip);
+        Action<Builder, string, string> sound = (b, path, clip) =>
+        {
+            AudioSource a = b.C<AudioSource>(path);
+            a.clip = Resources.Load<AudioClip>("Sound/" + clip);
+            a.playOnAwake = false;   // the code plays it
+        };
         Action<Builder, string> zero = (b, path) => b.O(path).transform.localScale = Vector3.zero;
 
         Scene("Menu", b =>

@@ -52,7 +52,9 @@ public static partial class SceneTable
             b.O("Run", typeof(Run));
             b.O("FishClick", typeof(FishClick));
             b.O("particle", typeof(ParticleSystem));
-            b.C<AudioSource>("sound/fishclick").clip = Resources.Load<AudioClip>("Sound/fishclick");
+            AudioSource click = b.C<AudioSource>("sound/fishclick");
+            click.clip = Resources.Load<AudioClip>("Sound/fishclick");
+            click.playOnAwake = false;   // FishClick plays it
             b.Button("Canvas/ARback", b.C<ARback>("Canvas/ARback"), "Back");
         });
 

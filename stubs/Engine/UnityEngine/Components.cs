@@ -330,13 +330,15 @@ namespace UnityEngine
         public bool loop, mute, playOnAwake = true;
         bool playing;
         float startedAt;
-        public bool isPlaying { get { return playing && (loop || clip == null || Time.time - startedAt < Math.Max(clip.length, 1f)); } }
+        public bool isPlaying { get { return playing && clip != null && (loop || Time.time - startedAt < Math.Max(clip.length, 1f)); } }
         public float time { get { return Time.time - startedAt; } set { } }
         public void Play() { if (!enabled || !gameObject.activeInHierarchy) return; playing = true; startedAt = Time.time; }
         public void Play(ulong delay) { Play(); }
         public void PlayOneShot(AudioClip c) { PlayOneShot(c, 1); }
         public void PlayOneShot(AudioClip c, float volumeScale) { if (!enabled || !gameObject.activeInHierarchy) return; clip = clip ?? c; playing = true; startedAt = Time.time; }
         public void Stop() { playing = false; }
+        /// <summary>As Unity: woken or enabled again, a source with playOnAwake plays; disabled, it stops.</summary>
+        internal void Switched(bool on) { if (!on) Stop(); else if (playOnAwake && clip != null) Play(); }
         public void Pause() { playing = false; }
         public void UnPause() { playing = true; }
     }

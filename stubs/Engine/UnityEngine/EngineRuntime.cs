@@ -222,6 +222,7 @@ namespace UnityEngine
         {
             if (!g.activeInHierarchy || !InWorld(g)) return;
             foreach (MonoBehaviour m in g.components.OfType<MonoBehaviour>().ToList()) Wake(m);
+            foreach (AudioSource a in g.components.OfType<AudioSource>()) a.Switched(true);
         }
 
         static void Wake(MonoBehaviour m)
@@ -247,7 +248,7 @@ namespace UnityEngine
                 {
                     if (nowActive) Wake(m); else Sleep(m);
                 }
-                if (!nowActive) foreach (AudioSource a in d.components.OfType<AudioSource>()) a.Stop();
+                foreach (AudioSource a in d.components.OfType<AudioSource>()) a.Switched(nowActive);
             }
         }
 
@@ -261,8 +262,10 @@ namespace UnityEngine
 
         internal static void EnabledChanged(Behaviour b)
         {
+            if (building > 0 || !InWorld(b.gameObject) || !b.gameObject.activeInHierarchy) return;
+            if (b is AudioSource) ((AudioSource)b).Switched(b.enabled);
             MonoBehaviour m = b as MonoBehaviour;
-            if (m == null || building > 0 || !InWorld(b.gameObject) || !b.gameObject.activeInHierarchy || !m.awoken) return;
+            if (m == null || !m.awoken) return;
             if (m.enabled && !m.enabledCalled) { m.enabledCalled = true; Call(m, "OnEnable"); }
             else if (!m.enabled && m.enabledCalled) { m.enabledCalled = false; Call(m, "OnDisable"); }
         }
