@@ -39,9 +39,8 @@ public static partial class SceneTable
             AudioSource bg = b.C<AudioSource>("GameRoot/bgSound");
             bg.clip = Resources.Load<AudioClip>("Sound/bg");
             bg.loop = true;
-            AudioSource click = b.C<AudioSource>("GameRoot/clickSound");
-            click.clip = Resources.Load<AudioClip>("Sound/click");
-            click.playOnAwake = b.C<AudioSource>("GameRoot/otherVoice").playOnAwake = false;   // SoundPlay plays them
+            b.Sound("GameRoot/clickSound", "click");
+            b.C<AudioSource>("GameRoot/otherVoice").playOnAwake = false;   // SoundPlay plays it
             b.O("GameRoot/FishParticle", typeof(PlayParticle));
             b.O("GameRoot/FishParticle/bubbles", typeof(ParticleSystem));
             b.O("GameRoot/FishParticle/light", typeof(ParticleSystem));

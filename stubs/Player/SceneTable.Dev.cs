@@ -48,9 +48,7 @@ public static partial class SceneTable
             gif.framesPerSecond = 10;
             gif.sprites = new Texture[4];
             for (int i = 0; i < 4; i++) gif.sprites[i] = Resources.Load<Texture2D>("Gif/frame" + i);
-            AudioSource effect = b.C<AudioSource>("EffectSound");
-            effect.clip = Resources.Load<AudioClip>("Sound/fishDown");
-            effect.playOnAwake = false;   // fishMove plays it
+            b.Sound("EffectSound", "fishDown");
             b.O("DropFish").transform.localPosition = new Vector3(0, 3, 0);
             b.C<fishMove>("DropFish").distance = -1;
         });

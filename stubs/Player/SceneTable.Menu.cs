@@ -16,12 +16,6 @@ public static partial class SceneTable
     {
         Func<string, Sprite> sp = p => Resources.Load<Sprite>(p);
         Func<int, string, Sprite[]> sps = (n, p) => { Sprite[] s = new Sprite[n]; for (int i = 0; i < n; i++) s[i] = sp(p + i); return s; };
-        Action<Builder, string, string> sound = (b, path, clip) =>
-        {
-            AudioSource a = b.C<AudioSource>(path);
-            a.clip = Resources.Load<AudioClip>("Sound/" + clip);
-            a.playOnAwake = false;   // the code plays it
-        };
         Action<Builder, string> zero = (b, path) => b.O(path).transform.localScale = Vector3.zero;
 
         Scene("Menu", b =>
@@ -80,8 +74,8 @@ public static partial class SceneTable
 
             b.O("Ocean", typeof(Run), typeof(FishClick));
             b.O("Ocean/particle", typeof(ParticleSystem));
-            sound(b, "sound/fishclick", "fishclick");
-            sound(b, "sound/bubbleEffect", "bubble");
+            b.Sound("sound/fishclick", "fishclick");
+            b.Sound("sound/bubbleEffect", "bubble");
             InstancesBubble ib = b.C<InstancesBubble>("BubbleCanvas");
             b.C<Canvas>("BubbleCanvas");
             // A canvas in the camera's space at the aquarium's depth (20), so bubbles and fish meet.
@@ -103,7 +97,7 @@ public static partial class SceneTable
             }
             b.C<Image>(q + "right/giftPic");
             qz.gifts = sps(5, "Gift/gift");
-            foreach (string n in new[] { "wrongAudio", "rightAudio", "rightAudio_en", "clickAudio" }) sound(b, q + "audio/" + n, n.Replace("Audio", ""));
+            foreach (string n in new[] { "wrongAudio", "rightAudio", "rightAudio_en", "clickAudio" }) b.Sound(q + "audio/" + n, n.Replace("Audio", ""));
 
             GameObject shark = b.Off("BadShark", typeof(BoxCollider), typeof(Animator), typeof(SharkMove), typeof(SharkControl));
             shark.tag = "shark";

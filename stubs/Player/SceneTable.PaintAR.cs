@@ -52,9 +52,7 @@ public static partial class SceneTable
             b.O("Run", typeof(Run));
             b.O("FishClick", typeof(FishClick));
             b.O("particle", typeof(ParticleSystem));
-            AudioSource click = b.C<AudioSource>("sound/fishclick");
-            click.clip = Resources.Load<AudioClip>("Sound/fishclick");
-            click.playOnAwake = false;   // FishClick plays it
+            b.Sound("sound/fishclick", "fishclick");
             b.Button("Canvas/ARback", b.C<ARback>("Canvas/ARback"), "Back");
         });
 
