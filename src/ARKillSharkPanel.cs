@@ -214,8 +214,15 @@ public class ARKillSharkPanel : BasePanel
         sharkclick.text = PlayerPrefs.GetString("shark");
         rubbishclik.text = PlayerPrefs.GetString("rubbish");
 
-        // The camera is stopped and deinitialised while this panel is showing and started again in
-        // OnPause.
+        // The camera is stopped and deinitialised while this panel is showing, started again in
+        // OnPause and stopped again in OnResume.
+        CameraDevice.Instance.Stop();
+        CameraDevice.Instance.Deinit();
+    }
+
+    public override void OnResume()
+    {
+        base.OnResume();
         CameraDevice.Instance.Stop();
         CameraDevice.Instance.Deinit();
     }

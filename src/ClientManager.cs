@@ -72,6 +72,7 @@ public class ClientManager : BaseManager
         {
             Debug.LogError("连接失败：" + e);
             EventCenter.Broadcast(JoinEventType.ShowResult, false);
+            client.Close();
         }
         finally
         {
@@ -157,8 +158,8 @@ public class ClientManager : BaseManager
                 catch (Exception e)
                 {
                     Debug.LogError("发送数据失败：" + e);
-                    // This rethrow happens on the send-completion thread, outside the outer try.
-                    throw;
+                    // The heartbeat thread takes over again, so a dead link is still found.
+                    isSendingMsg = false;
                 }
             }, client);
         }

@@ -162,6 +162,8 @@ public class ColorFruit_applepig : MonoBehaviour
         hadShowModel = true;
         RenderTexture tt = cameras.GetComponent<Camera>().targetTexture;
         RenderTexture.active = tt;
+        // The previous page's capture is saved by now; only the newest one is kept.
+        if (renderTexture != null) Destroy(renderTexture);
         renderTexture = new Texture2D(tt.width, tt.height);
         renderTexture.ReadPixels(new Rect(0, 0, tt.width, tt.height), 0, 0);
         renderTexture.Apply();

@@ -71,6 +71,7 @@ public class ConnectServerForScan : MonoBehaviour
     }
     private void OnDestroy()
     {
+        e_qrController.onQRScanFinished -= FinishScan;
         EventCenter.RemoveListener(JoinEventType.StartScan, StartScan);
         EventCenter.RemoveListener(JoinEventType.StopScan, StopScan);
     }

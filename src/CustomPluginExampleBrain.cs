@@ -85,7 +85,7 @@ public class CustomRangePlugin : ABSTweenPlugin<CustomRange, CustomRange, NoOpti
 
     public override float GetSpeedBasedDuration(NoOptions options, float unitsXSecond, CustomRange changeValue)
     {
-        return unitsXSecond; // This value is used by SpeedBased tweens to calculate the tween duration
+        return new Vector2(changeValue.min, changeValue.max).magnitude / unitsXSecond; // This value is used by SpeedBased tweens to calculate the tween duration
     }
 
     public override void EvaluateAndApply(NoOptions options, Tween t, bool isRelative, DG.Tweening.Core.DOGetter<CustomRange> getter, DG.Tweening.Core.DOSetter<CustomRange> setter, float elapsed, CustomRange startValue, CustomRange changeValue, float duration, bool usingInversePosition, DG.Tweening.Core.Enums.UpdateNotice updateNotice)

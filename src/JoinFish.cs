@@ -27,6 +27,7 @@ public class JoinFish
 
     public JoinFish(string name)
     {
+        this.name = name;
         //实例化游动的鱼
         GameObject fication = Object.Instantiate(Resources.Load<GameObject>("JoinFish/" + name));
         //获取游动鱼的变换

@@ -36,6 +36,8 @@ public class PaintingRequest : BaseRequest
     {
         if (isrecive)
         {
+            // Cleared before the code is read, so a response arriving meanwhile is handled next frame.
+            isrecive = false;
             // Outside Angler mode the event is thrown away, but the flag is still cleared.
             if (GameFacade.Instances.gameModle == GameModle.Angler)
                 switch (reciveCode)
@@ -57,7 +59,6 @@ public class PaintingRequest : BaseRequest
                         //魔法鱼死亡
                         break;
                 }
-            isrecive = false;
         }
     }
 }

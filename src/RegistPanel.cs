@@ -48,7 +48,7 @@ public class RegistPanel : MonoBehaviour {
     /// </summary>
     public CanvasScaler m_CanvasScaler;
     /// <summary>
-    /// 接收返回验证码
+    /// 发送验证码的应答
     /// </summary>
     private String receVCode = "";
     /// <summary>
@@ -175,12 +175,6 @@ public class RegistPanel : MonoBehaviour {
     }
     private void HttpWebRequest_findByPhone(string phone_num,string verificationCode)
     {
-
-      if (m_Code.text!=receVCode)
-        {
-           m_UsernameTip.text = "验证码错误";
-            return;
-        }
         string url = CommonConfig.GetServiceIP()+"DorviNexRegistered/arPaintingUser/findByPhone";
         Debug.Log(url);
         Encoding encoding = Encoding.GetEncoding("utf-8");
@@ -192,9 +186,16 @@ public class RegistPanel : MonoBehaviour {
         string str2= postStreamReader.ReadToEnd();
         postStreamReader.Close();
         Debug.Log(str2);
+        // The service checks the code it texted; the app never holds it.
+        if (str2 == "wrongCode")
+        {
+           m_UsernameTip.text = "验证码错误";
+            return;
+        }
         if(str2== "norecord")
         {
-            HttpWebRequest(phone_num, "join", "123", "男", "1", "tiantang");
+            // Each account gets its own random password; nothing in the app signs in with it.
+            HttpWebRequest(phone_num, "join", Guid.NewGuid().ToString("N"), "男", "1", "tiantang");
         }else if(str2 == "hadnorecord")
         {
             m_Result.text = "";

@@ -75,7 +75,15 @@ public class TestAudio1 : MonoBehaviour
         {
             return;
         }
+        // Keeps only what was recorded; past RECORD_TIME the ring buffer is read oldest first
+        // (GetData wraps round the clip's end).
+        bool wrapped = (DateTime.Now - beginTime).TotalSeconds >= RECORD_TIME;
+        int position = Microphone.GetPosition(null);
         Microphone.End(null);
+        float[] samples = new float[(wrapped ? clips.samples : position) * clips.channels];
+        clips.GetData(samples, wrapped ? position : 0);
+        clips = AudioClip.Create(clips.name, samples.Length / clips.channels, clips.channels, clips.frequency, false);
+        clips.SetData(samples, 0);
         Debug.Log("StopRecord");
        
       

@@ -5,6 +5,7 @@ using System.Net.Sockets;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.UI;
+using Vuforia;
 using Xunit;
 
 public class ActivityTests
@@ -248,7 +249,10 @@ public class ActivityTests
         using (Activity a = new Activity())
         {
             a.Upload();
-            a.Run("click SucessUpdataFish/Interaction", "send SharkShow");
+            a.Run("click SucessUpdataFish/Interaction", "click ARKillSharkPanel(Clone)/btn/headPhoto");
+            Assert.True(CameraDevice.Instance.IsStarted);
+            a.Run("click ARTakeHeadPanel(Clone)/Btn/back", "wait 0.3", "send SharkShow");
+            Assert.False(CameraDevice.Instance.IsStarted);
             Assert.True(a.Until(() => GameFacade.Instances.sharkExist));
             a.Run("click killShark");
             Assert.True(a.Hears("Drawing KillShark \"kill\""));

@@ -30,7 +30,9 @@ public class BehaviourTests
             Assert.Equal("RIFF", Encoding.ASCII.GetString(wav, 0, 4));
             Assert.Equal(8000, BitConverter.ToInt32(wav, 24));
             Assert.Equal(16, BitConverter.ToInt16(wav, 34));
-            Assert.Equal(44 + 80000 * 2, wav.Length);
+            Assert.InRange(wav.Length, 44 + 12000 * 2, 44 + 12600 * 2);
+            g.Run("down play", "wait 0.5", "exit play", "click send");
+            Assert.Equal(wav.Length, new FileInfo(Path.Combine(g.DataDir, "record.wav")).Length);
         }
     }
 

@@ -40,6 +40,8 @@ public class WebServiceTests : IDisposable
 
     int Requests(string path) { lock (serviceLog) return serviceLog.ToString().Split('\n').Count(l => l.Contains("POST /" + path)); }
 
+    string[] Passwords() { lock (serviceLog) return serviceLog.ToString().Split('\n').Where(l => l.Contains("arPaintingUser/userInsert")).Select(l => l.Split(' ').Single(f => f.StartsWith("userPassword="))).ToArray(); }
+
     static void Until(Game g, Func<bool> done)
     {
         for (int i = 0; i < 200 && !done(); i++) g.Run("wait 1");
@@ -84,6 +86,9 @@ public class WebServiceTests : IDisposable
             g.Run("wait 1.5");
             Assert.Equal("scene Menu", Scene(g));
             Assert.Equal(Phone, PlayerPrefs.GetString("phoneNum"));
+            g.Run("scene LoginIn", "type m_PhoneNUm 13900139000", "click m_BtnGetCode");
+            g.Run("type m_Code " + service.LastCode("13900139000"), "click m_BtnRegist");
+            Assert.Equal(2, Passwords().Distinct().Count());
         }
     }
 
@@ -102,7 +107,7 @@ public class WebServiceTests : IDisposable
     }
 
     [Fact]
-    public void BadPhonesAndWrongCodesStopBeforeTheService()
+    public void BadPhonesStopBeforeTheServiceWhichRefusesWrongCodes()
     {
         using (Game g = new Game("LoginIn"))
         {
@@ -115,7 +120,8 @@ public class WebServiceTests : IDisposable
             Assert.Equal(0, Requests(""));
             g.Run("type m_PhoneNUm " + Phone, "click m_BtnGetCode", "type m_Code 1", "click m_BtnRegist");
             Assert.Contains("验证码错误", g.Show("m_UsernameTip"));
-            Assert.Equal(0, Requests("DorviNexRegistered/arPaintingUser"));
+            Assert.Equal(1, Requests("DorviNexRegistered/arPaintingUser/findByPhone"));
+            Assert.Equal(0, Requests("DorviNexRegistered/arPaintingUser/userInsert"));
             Assert.Equal("scene LoginIn", Scene(g));
         }
     }

@@ -116,8 +116,14 @@ public class WebService
             case "DorviNexRegistered/arPaintingUser/findByPhone":
                 lock (gate)
                 {
-                    // "norecord" leads the game to userInsert; "hadnorecord" straight to Menu.
-                    answer = phones.Contains(Field(fields, "phoneNum")) ? "hadnorecord" : "norecord";
+                    // "wrongCode" unless the code is the one last texted to the phone; then
+                    // "norecord" leads the game to userInsert, "hadnorecord" straight to Menu.
+                    string phone = Field(fields, "phoneNum");
+                    string sent;
+                    if (!codes.TryGetValue(phone, out sent) || sent != Field(fields, "verificationCode"))
+                        answer = "wrongCode";
+                    else
+                        answer = phones.Contains(phone) ? "hadnorecord" : "norecord";
                 }
                 break;
             case "DorviNexRegistered/arPaintingUser/userInsert":
@@ -185,7 +191,8 @@ public class WebService
             codes[phone] = code;
         }
         Print("[sms] to " + phone + ": your code is " + code);
-        return code;
+        // The code goes only to the phone; the app is told that it was sent.
+        return "success";
     }
 
     private static string Field(Dictionary<string, string> fields, string name)
