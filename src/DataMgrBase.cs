@@ -57,7 +57,7 @@ namespace ExcelParser
             {
                 url = "file://" + Path.GetFullPath(url);
             }
-            MonoBehaviour runner = Loom_Tym.Current;
+            MonoBehaviour runner = Loom.Current;
             if (runner == null)
             {
                 Debug.LogError("配置表 " + fileName + " 需要在主线程读取");

@@ -43,9 +43,9 @@ public class GameFacade : MonoBehaviour
         // sees this object.
         _Instances = this;
         OnInintManger();//初始化
-        // The ConnectSucess listener is added through Loom_Tym.RunAsync, so it may not be
+        // The ConnectSucess listener is added through Loom.RunAsync, so it may not be
         // registered yet when Awake returns.
-        Loom_Tym.RunAsync(() => 
+        Loom.RunAsync(() => 
         {
             EventCenter.AddListener<bool>(JoinEventType.ConnectSucess, ConnectSucess);//连接状态
         });
@@ -64,7 +64,7 @@ public class GameFacade : MonoBehaviour
         // Connection events are broadcast from socket and thread-pool callbacks; the state change
         // and panel push are queued to the main thread because Unity objects must be touched
         // there.
-        Loom_Tym.QueueOnMainThread((parm) =>
+        Loom.QueueOnMainThread((parm) =>
         {
             _isConnect = isConnect;//网络连接的状态
             EventCenter.Broadcast(JoinEventType.ConnectSucessShowUI, isConnect);

@@ -52,13 +52,13 @@ public class MainStartPanel : BasePanel
 
         // Subscribes from another thread, so ShowResult and ConnectSucessShowUI send their UI work
         // to the main thread.
-        Loom_Velririx.RunAsync(()=>
+        Loom.RunAsync(()=>
         {
             EventCenter.AddListener<bool>(JoinEventType.ShowResult, ShowResult);
         });
         //有可能第一次连接就接上了
         ConnectSucessShowUI(GameFacade.Instances.isConnect);
-        Loom_Velririx.RunAsync(()=>
+        Loom.RunAsync(()=>
         {
             EventCenter.AddListener<bool>(JoinEventType.ConnectSucessShowUI, ConnectSucessShowUI);
         });
@@ -94,7 +94,7 @@ public class MainStartPanel : BasePanel
     //切换图标
     private void ConnectSucessShowUI(bool isConnect)
     {
-        Loom_Velririx.QueueOnMainThread((obj)=>
+        Loom.QueueOnMainThread((obj)=>
         {
             // Skipped if the scene has changed before the queued work runs.
             if (SceneManager.GetActiveScene().name == "Main")
@@ -155,7 +155,7 @@ public class MainStartPanel : BasePanel
     //显示扫描结果
     private void ShowResult(bool isSucess)
     {
-        Loom_Velririx.QueueOnMainThread((obj)=>
+        Loom.QueueOnMainThread((obj)=>
         {
             if (isSucess)
             {

@@ -9,9 +9,9 @@ using UnityEngine;
 /// 这个物体只能在主线程创建：在主线程调用 RunAsync 或 QueueOnMainThread 时创建
 /// （GameFacade 的 Awake 调用 RunAsync），之后 socket 线程排进来的工作也会执行。
 /// </summary>
-public class Loom_Tym : MonoBehaviour
+public class Loom : MonoBehaviour
 {
-    private static Loom_Tym _current;
+    private static Loom _current;
     private static readonly object initLock = new object();
 
     //排队等待主线程执行的工作
@@ -52,7 +52,7 @@ public class Loom_Tym : MonoBehaviour
             }
             GameObject go = new GameObject("Loom");
             DontDestroyOnLoad(go);
-            _current = go.AddComponent<Loom_Tym>();
+            _current = go.AddComponent<Loom>();
         }
     }
 
