@@ -86,13 +86,13 @@ public class AlbumManager : MonoBehaviour {
     }
     public void TargetLostInstantiate(string name)
     {
-        GameObject cubeObj = Resources.Load("AlbumPrefabs/" + name.Trim()) as GameObject;
-        GameObject Obj = Instantiate(cubeObj);
-        Obj.transform.parent = FishModelParent;
-        Obj.transform.localPosition = new Vector3(0, 0, 0);
-        Obj.transform.localRotation = cubeObj.transform.localRotation;
-        Obj.name = cubeObj.name;
-        Obj.transform.localScale = Vector3.one;
+        GameObject prefab = Resources.Load("AlbumPrefabs/" + name.Trim()) as GameObject;
+        GameObject model = Instantiate(prefab);
+        model.transform.parent = FishModelParent;
+        model.transform.localPosition = new Vector3(0, 0, 0);
+        model.transform.localRotation = prefab.transform.localRotation;
+        model.name = prefab.name;
+        model.transform.localScale = Vector3.one;
         // A capture saved for this fish is painted onto a fresh copy of ma, so the shared material
         // asset stays unchanged.
         filePath_Pic = Application.persistentDataPath + "/FishAblum/" + name + ".jpg";
@@ -103,12 +103,12 @@ public class AlbumManager : MonoBehaviour {
             Texture2D picture = new Texture2D(512, 299);
             picture.LoadImage(File.ReadAllBytes(filePath_Pic));
             mat.mainTexture = picture;
-            Obj.GetComponentInChildren<SkinnedMeshRenderer>().material =mat;
+            model.GetComponentInChildren<SkinnedMeshRenderer>().material =mat;
         }
         // GestureControl is added only when the prefab doesn't already carry one.
-        if (Obj.GetComponent<GestureControl>()==null)
+        if (model.GetComponent<GestureControl>()==null)
         {
-            Obj.AddComponent<GestureControl>();
+            model.AddComponent<GestureControl>();
         }
         GetFishData(name);
     }

@@ -26,7 +26,7 @@ public class BubbleMove : MonoBehaviour
         this.transform.GetComponent<RectTransform>().localPosition = new Vector3(Random.Range(-800, 800), -713, 0);
         Transform hasFodderFish = null;
         // Starting distance bound; fish farther than 100000 units are never chosen.
-        float a = 100000;
+        float nearestDistance = 100000;
         // Only food bubbles pick a fish: the nearest live entry of Run.allFist at respawn time.
         if (this.tag == "fodder")
         {
@@ -34,10 +34,10 @@ public class BubbleMove : MonoBehaviour
             {
                 if (item != null && this.transform != null)
                 {
-                    if (Vector3.Distance(item.position, this.transform.position) < a)
+                    if (Vector3.Distance(item.position, this.transform.position) < nearestDistance)
                     {
                         Debug.Log(item.name);
-                        a = Vector3.Distance(item.position, this.transform.position);
+                        nearestDistance = Vector3.Distance(item.position, this.transform.position);
                         hasFodderFish = item;
                     }
                 }

@@ -27,9 +27,9 @@ public class ChangeActiveState : MonoBehaviour
     /// <returns></returns>
     private IEnumerator ChangeState()
     {
-        WWWForm wWWForm = new WWWForm();
-        wWWForm.AddField("status", on_off);
-        WWW www = new WWW(url, wWWForm);
+        WWWForm form = new WWWForm();
+        form.AddField("status", on_off);
+        WWW www = new WWW(url, form);
         yield return www;
         // An error ends the coroutine after logging it, and the response body is never read.
         if (www.error != null)

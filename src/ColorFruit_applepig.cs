@@ -22,9 +22,9 @@ public class ColorFruit_applepig : MonoBehaviour
     public static Texture2D renderTexture;
     public GameObject cube01;
     public GameObject cube02;
-    DefaultTrackableEventHandler c;
-    is_render cu1, cu2;
-    bool pd01, pd02, pd;
+    DefaultTrackableEventHandler trackableHandler;
+    is_render cubeRender1, cubeRender2;
+    bool countdownReady, redFrameReady, pd;
     public GameObject cameras;
     string ff;
     bool isStopped;
@@ -50,11 +50,11 @@ public class ColorFruit_applepig : MonoBehaviour
         DefaultTrackableEventHandler.timeCount.text = "";
 
         currentModel = transform.Find("Model");
-        pd02 = true;
-        pd01 = true;
-        c = transform.parent.GetComponent<DefaultTrackableEventHandler>();
-        cu1 = cube01.GetComponent<is_render>();
-        cu2 = cube02.GetComponent<is_render>();
+        redFrameReady = true;
+        countdownReady = true;
+        trackableHandler = transform.parent.GetComponent<DefaultTrackableEventHandler>();
+        cubeRender1 = cube01.GetComponent<is_render>();
+        cubeRender2 = cube02.GetComponent<is_render>();
         // Gives Update a coroutine reference to stop before the first countdown has started.
         coroutine = wait();
     }
@@ -62,36 +62,36 @@ public class ColorFruit_applepig : MonoBehaviour
     void Update()
     {
 
-        // pd01 lets the countdown start only once per detection; again() re-opens it.
-        if (c.ismesh && cu1.isRendering && cu2.isRendering && (pd01))
+        // countdownReady lets the countdown start only once per detection; again() re-opens it.
+        if (trackableHandler.ismesh && cubeRender1.isRendering && cubeRender2.isRendering && (countdownReady))
         {
             coroutine = wait();
             plane_green.SetActive(true);
             plane_red.SetActive(false);
-            pd01 = false;
-            pd02 = false;
+            countdownReady = false;
+            redFrameReady = false;
             StartCoroutine(coroutine);
         }
         // Losing either cube cancels the countdown. If this page's countdown was running and the
         // model has not been shown, it also resets the shared UI, once per loss.
-        if (!(cu1.isRendering && cu2.isRendering))
+        if (!(cubeRender1.isRendering && cubeRender2.isRendering))
         {
             StopCoroutine(coroutine);
             isStopped = true;
-            if (!hadShowModel && !pd01)
+            if (!hadShowModel && !countdownReady)
             {
                 again();
                 DefaultTrackableEventHandler.timeCount.text = "";
             }
-            // pd02 makes the red frame appear once per loss instead of every frame.
-            if (pd02)
+            // redFrameReady makes the red frame appear once per loss instead of every frame.
+            if (redFrameReady)
             {
                 plane_red.SetActive(true);
                 plane_green.SetActive(false);
-                pd02 = false;
+                redFrameReady = false;
             }
         }
-        if (!c.ismesh)
+        if (!trackableHandler.ismesh)
         {
             pd = true;
         }
@@ -99,8 +99,8 @@ public class ColorFruit_applepig : MonoBehaviour
 
     public void again()
     {
-        pd01 = true;
-        pd02 = true;
+        countdownReady = true;
+        redFrameReady = true;
         pd = true;
         cameras.SetActive(true);
         plane_green.SetActive(false);
@@ -139,10 +139,10 @@ public class ColorFruit_applepig : MonoBehaviour
 
             // Passes projection × view × the plane's model matrix to _MATRIX_MVP. The material
             // gets it alongside the full-screen capture.
-            Matrix4x4 M = GL.GetGPUProjectionMatrix(Camera.main.projectionMatrix, false);
+            Matrix4x4 P = GL.GetGPUProjectionMatrix(Camera.main.projectionMatrix, false);
             Matrix4x4 V = Camera.main.worldToCameraMatrix;
-            Matrix4x4 v = plane.GetComponent<Renderer>().localToWorldMatrix;
-            Matrix4x4 MVP = M * V * v;
+            Matrix4x4 M = plane.GetComponent<Renderer>().localToWorldMatrix;
+            Matrix4x4 MVP = P * V * M;
             plane.GetComponent<Renderer>().material.SetMatrix("_MATRIX_MVP", MVP);
             plane.GetComponent<Renderer>().material.mainTexture = tex;
             plane.SetActive(true);

@@ -24,8 +24,8 @@ public class FishDIC {
     }
     public Dictionary<string, Fish> Fill()
     {
-        FileHelper FH = new FileHelper();
-        ArrayList fileTexts = FH.LoadFile(GetRelativePath(), "fish.txt");
+        FileHelper fileHelper = new FileHelper();
+        ArrayList fileTexts = fileHelper.LoadFile(GetRelativePath(), "fish.txt");
        if (fileTexts!=null&& fileTexts.Count>0)
         {
 

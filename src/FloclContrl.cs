@@ -51,7 +51,7 @@ public class FloclContrl : MonoBehaviour
 
     private bool isFllow;
     private Transform mintran;
-    private bool ss;
+    private bool leftScreen;
 
     private void Awake()
     {
@@ -116,9 +116,9 @@ public class FloclContrl : MonoBehaviour
         Vector3 origin = camera_Oceam.WorldToScreenPoint(transform.position);
         //添加边界判定
         //如果超出了 继续计算下一个移动方向
-        if ((origin.x>Screen.width|| origin.x<0f|| origin.y<0f|| origin.y>Screen.height) && ss == false)
+        if ((origin.x>Screen.width|| origin.x<0f|| origin.y<0f|| origin.y>Screen.height) && leftScreen == false)
         {
-            ss = true;
+            leftScreen = true;
             CaculateNectMovementPosition();
         }
 
@@ -126,7 +126,7 @@ public class FloclContrl : MonoBehaviour
 
         if (Vector3.Distance(transform.localPosition, NextMovementPositoin) < 1f)
         {
-            ss = false;
+            leftScreen = false;
             CaculateNectMovementPosition();
         }
 
@@ -145,15 +145,15 @@ public class FloclContrl : MonoBehaviour
             print("碰到了饲料");
             // The lookup is keyed by the GameObject name, so every fish needs a matching entry in
             // fishdic.
-            int dr = FishDIC.Instances.fishdic[this.transform.name]._IP;
+            int energy = FishDIC.Instances.fishdic[this.transform.name]._IP;
             // Energy is capped at 10; at 10, feeding neither changes the bar nor rewrites the
             // file.
-            if (dr < 10)
+            if (energy < 10)
             {
-                // The bar shows energy over 10, e.g. dr 3 becomes 4 and fills 0.4.
-                transform.Find("Canvas/energy").GetComponent<Image>().fillAmount = (dr + 1)/10f;
+                // The bar shows energy over 10, e.g. energy 3 becomes 4 and fills 0.4.
+                transform.Find("Canvas/energy").GetComponent<Image>().fillAmount = (energy + 1)/10f;
 
-                FishDIC.Instances.fishdic[this.transform.name]._IP = dr + 1;
+                FishDIC.Instances.fishdic[this.transform.name]._IP = energy + 1;
                  string JsonFishData = JsonMapper.ToJson(FishDIC.Instances.fishdic);
                 // The whole dictionary is written to the file each time any fish eats.
                 File.WriteAllText(filePath + "fish.txt", JsonFishData);

@@ -36,15 +36,15 @@ public class GestureControl : MonoBehaviour
             float offset = (newDistance - oldDistance) / 200;
 
             Vector3 sc = transform.localScale;
-            Vector3 sss = new Vector3(sc.x + offset, sc.y + offset, sc.z + offset);
-            transform.localScale = sss;
+            Vector3 newScale = new Vector3(sc.x + offset, sc.y + offset, sc.z + offset);
+            transform.localScale = newScale;
             //限制缩放范围
-            if (sss.x < 0.5f)
+            if (newScale.x < 0.5f)
             {
                 transform.localScale = Vector3.one * 0.5f;
             }
 
-            if (sss.x > 2.2f)
+            if (newScale.x > 2.2f)
             {
                 transform.localScale = Vector3.one * 2.2f;
             }

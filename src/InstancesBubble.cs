@@ -38,8 +38,8 @@ public class InstancesBubble : MonoBehaviour
             {
                 // Needs an object named "bubbleEffect" with an AudioSource in the scene, or this
                 // throws.
-                AudioSource bugs = GameObject.Find("bubbleEffect").GetComponent<AudioSource>();
-                bugs.Play();
+                AudioSource bubbleEffect = GameObject.Find("bubbleEffect").GetComponent<AudioSource>();
+                bubbleEffect.Play();
                 bubble = GameObject.Instantiate(bubbles) as GameObject;
                 bubble.transform.SetParent(foodParent.transform);
                 (bubble.transform as RectTransform).localScale = Vector3.one;
@@ -57,8 +57,8 @@ public class InstancesBubble : MonoBehaviour
 
     public void CreateFood(int sp_index)
     {
-        AudioSource bugs = GameObject.Find("bubbleEffect").GetComponent<AudioSource>();
-        bugs.Play();
+        AudioSource bubbleEffect = GameObject.Find("bubbleEffect").GetComponent<AudioSource>();
+        bubbleEffect.Play();
 
         bubble = GameObject.Instantiate(bubbles) as GameObject;
         bubble.transform.SetParent(foodParent.transform);
@@ -72,9 +72,9 @@ public class InstancesBubble : MonoBehaviour
         bubble.GetComponent<Button>().enabled = false;
         bubble.transform.tag = "fodder";
         bubble.layer = LayerMask.NameToLayer("UI");
-        int a = LayerMask.NameToLayer("UI");
+        int uiLayer = LayerMask.NameToLayer("UI");
         // Turns off collisions between objects on the UI layer.
-        Physics.IgnoreLayerCollision(a, a);
+        Physics.IgnoreLayerCollision(uiLayer, uiLayer);
         bubble.GetComponent<BoxCollider>().enabled = true;
     }
 }

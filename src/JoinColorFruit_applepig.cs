@@ -12,26 +12,26 @@ public class JoinColorFruit_applepig : MonoBehaviour
     private GameObject plane_green;
     private Texture2D tex;
     private Texture2D renderTexture;
-    private is_render cu1;
-    private is_render cu2;
-    private bool pd01, pd02;
+    private is_render cubeRender1;
+    private is_render cubeRender2;
+    private bool countdownReady, redFrameReady;
     private GameObject cameras;
     private IEnumerator coroutine;
 
     private void Start()
     {
-        // pd01 and pd02 are latches, so the green or red switch runs once per change of tracking
-        // state rather than every frame.
-        pd02 = true;
-        pd01 = true;
+        // countdownReady and redFrameReady are latches, so the green or red switch runs once per
+        // change of tracking state rather than every frame.
+        redFrameReady = true;
+        countdownReady = true;
         // Each path must exist under this transform, or Find returns null and the .gameObject
         // access throws.
         modelObj = transform.Find("Model").gameObject;
         plane = transform.Find("instrument/Plane").gameObject;
         plane_red = transform.Find("instrument/red").gameObject;
         plane_green = transform.Find("instrument/green").gameObject;
-        cu1 = transform.Find("instrument/Cube1").gameObject.AddComponent<is_render>();
-        cu2 = transform.Find("instrument/Cube").gameObject.AddComponent<is_render>();
+        cubeRender1 = transform.Find("instrument/Cube1").gameObject.AddComponent<is_render>();
+        cubeRender2 = transform.Find("instrument/Cube").gameObject.AddComponent<is_render>();
         cameras = transform.Find("instrument/Camera_A").gameObject;
         coroutine = ReadThePigment();
     }
@@ -42,25 +42,25 @@ public class JoinColorFruit_applepig : MonoBehaviour
         // Update does nothing.
         if (!modelObj.activeSelf)
         {
-            if (cu1.isRendering && cu2.isRendering && pd01 && !modelObj.activeSelf)
+            if (cubeRender1.isRendering && cubeRender2.isRendering && countdownReady && !modelObj.activeSelf)
             {
                 plane_green.SetActive(true);
                 plane_red.SetActive(false);
-                pd01 = false;
-                pd02 = true;
+                countdownReady = false;
+                redFrameReady = true;
                 StartCoroutine(coroutine = ReadThePigment());
             }
 
-            if (!cu1.isRendering || !cu2.isRendering)
+            if (!cubeRender1.isRendering || !cubeRender2.isRendering)
             {
                 StopCoroutine(coroutine);
-                if (pd02)
+                if (redFrameReady)
                 {
                     EventCenter.Broadcast<bool>(JoinEventType.ShowCountDown, false);
                     plane_red.SetActive(true);
                     plane_green.SetActive(false);
-                    pd02 = false;
-                    pd01 = true;
+                    redFrameReady = false;
+                    countdownReady = true;
                 }
             }
         }
@@ -85,9 +85,9 @@ public class JoinColorFruit_applepig : MonoBehaviour
         // screenshot texture. The order projection*view*model matters, and GetGPUProjectionMatrix
         // adapts the projection to the platform's conventions.
         var proMatrix = GL.GetGPUProjectionMatrix(Camera.main.projectionMatrix, false);
-        var modelrMatrix = Camera.main.worldToCameraMatrix;
-        var localMatrix = plane.GetComponent<Renderer>().localToWorldMatrix;
-        var mvpMatrix = proMatrix * modelrMatrix * localMatrix;
+        var viewMatrix = Camera.main.worldToCameraMatrix;
+        var modelMatrix = plane.GetComponent<Renderer>().localToWorldMatrix;
+        var mvpMatrix = proMatrix * viewMatrix * modelMatrix;
         plane.GetComponent<Renderer>().material.SetMatrix("_MATRIX_MVP", mvpMatrix);
         plane.GetComponent<Renderer>().material.mainTexture = tex;
         plane.SetActive(true);
@@ -120,10 +120,10 @@ public class JoinColorFruit_applepig : MonoBehaviour
         // that order.
         using (MemoryStream ms = new MemoryStream())
         {
-            byte[] textureToPNG = renderTex.EncodeToJPG();
+            byte[] textureToJPG = renderTex.EncodeToJPG();
             Util.WriteUtf8String(ms, PlayerPrefs.GetString("joindeviceId"));
             Util.WriteUtf8String(ms, gameObject.name);
-            Util.WritePIC(ms, textureToPNG);
+            Util.WritePIC(ms, textureToJPG);
             // The request is sent whatever the connection state, but the success events are raised
             // only when isConnect is true.
             GameFacade.Instances.SendRequest(RequestCode.Drawing, ActionCode.SendChartlet, ms.ToArray());
@@ -134,7 +134,7 @@ public class JoinColorFruit_applepig : MonoBehaviour
             }
 
             // The same name overwrites the earlier picture on each capture.
-            File.WriteAllBytes(filePath  + name + ".jpg", textureToPNG);
+            File.WriteAllBytes(filePath  + name + ".jpg", textureToJPG);
             // fish.txt is rewritten only when a new name joins the list.
             if (!GameFacade.Instances.fishDicToJson.fishDic.Contains(gameObject.name))
             {

@@ -29,19 +29,19 @@ public class JoinFish
     {
         this.name = name;
         //实例化游动的鱼
-        GameObject fication = Object.Instantiate(Resources.Load<GameObject>("JoinFish/" + name));
+        GameObject fishObject = Object.Instantiate(Resources.Load<GameObject>("JoinFish/" + name));
         //获取游动鱼的变换
-        fishTransform = fication.transform;
+        fishTransform = fishObject.transform;
         //保存鱼儿的位置
-        Vector3 savePosition = fication.transform.position;
+        Vector3 savePosition = fishObject.transform.position;
 
         fishTransform.SetParent(GameObject.Find("FishTankCamera").transform);
 
         // The prefab's own world position is reused as a local offset from FishTankCamera.
-        fication.transform.localPosition = savePosition;
+        fishObject.transform.localPosition = savePosition;
 
         // Drops the fish to local y = 0 over 1 s.
-        fication.transform.DOLocalMoveY(0f, 1f);
+        fishObject.transform.DOLocalMoveY(0f, 1f);
         //实例化材质
         _materia = Object.Instantiate(Resources.Load<Material>("JoinMateria/FishMateria"));
         string path = Application.persistentDataPath + "/FishPic/" + name + ".jpg";
@@ -54,7 +54,7 @@ public class JoinFish
             _materia.mainTexture = tex;
             _materia.SetTexture("_LightMap", Resources.Load<Texture2D>("Map/" + name));
         }
-        fication.GetComponentInChildren<SkinnedMeshRenderer>().material = _materia;
+        fishObject.GetComponentInChildren<SkinnedMeshRenderer>().material = _materia;
         //粒子特效
         EventCenter.Broadcast(JoinEventType.PlayParticls); //放下播放特效
         EventCenter.Broadcast<string>(JoinEventType.PlayOtherVoice, "fishDown"); //放下播放音效

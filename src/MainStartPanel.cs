@@ -19,7 +19,7 @@ public class MainStartPanel : BasePanel
     //关闭失败按钮
     private GameObject closeFaild;
     //关闭成功按钮
-    private GameObject sucessFaild;
+    private GameObject closeSucess;
     private GameObject goAR;
     private GameObject reconnect;
 
@@ -45,8 +45,8 @@ public class MainStartPanel : BasePanel
         reconnect = GameObject.Find("resultFaild/Reconnect");
         EventTriggerListener.Get(reconnect).onClick = Reconnect;
 
-        sucessFaild = GameObject.Find("resultSucess/close");
-        EventTriggerListener.Get(sucessFaild).onClick = CloseSucess;
+        closeSucess = GameObject.Find("resultSucess/close");
+        EventTriggerListener.Get(closeSucess).onClick = CloseSucess;
         goAR = GameObject.Find("resultSucess/goAR");
         EventTriggerListener.Get(goAR).onClick = GoAR;
 

@@ -31,9 +31,9 @@ public class MoveRocationScale : MonoBehaviour
 
             // Swiping up grows the object: 200 pixels adds 1 to each axis; swiping down shrinks
             // it.
-            float a = -touchdelta.y / 200;
+            float scaleStep = -touchdelta.y / 200;
             Vector3 beforeScale = this.gameObject.transform.localScale;
-            Vector3 targetScale = new Vector3(beforeScale.x - a, beforeScale.y - a, beforeScale.z - a);
+            Vector3 targetScale = new Vector3(beforeScale.x - scaleStep, beforeScale.y - scaleStep, beforeScale.z - scaleStep);
             // Scale changes that would take any axis to 0.3 or below are ignored.
             if (targetScale.x > 0.3f && targetScale.y > 0.3f && targetScale.z > 0.3f)
             {

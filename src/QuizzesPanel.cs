@@ -155,16 +155,16 @@ public class QuizzesPanel : MonoBehaviour
     {
         int a = 0;
         int b = 0;
-        // c is 0 or 1 because allSuanFa has two entries.
-        int c = Random.Range(0, allSuanFa.Length);
-        if (c == 0)//加法（1-10）
+        // operation is 0 or 1 because allSuanFa has two entries.
+        int operation = Random.Range(0, allSuanFa.Length);
+        if (operation == 0)//加法（1-10）
         {
             // Addition operands are 0–9, so the answer ranges 0–18.
             a = Random.Range(0, 10);
             b = Random.Range(0, 10);
             rightAnswer = a + b;
         }
-        if (c == 1)//减法（1-10）
+        if (operation == 1)//减法（1-10）
         {
             a = Random.Range(1, 10);
             b = Random.Range(1, 10);
@@ -177,7 +177,7 @@ public class QuizzesPanel : MonoBehaviour
 
             rightAnswer = a - b;
         }
-        if (c == 2)//乘法（一位数乘以2 位数）
+        if (operation == 2)//乘法（一位数乘以2 位数）
         {
             a = Random.Range(1, 20);
             b = Random.Range(1, 10);
@@ -185,8 +185,8 @@ public class QuizzesPanel : MonoBehaviour
             rightAnswer = a * b;
         }
 
-        // allSuanFa[c] needs an entry for every operation that can be chosen.
-        suanFa.text = allSuanFa[c];
+        // allSuanFa[operation] needs an entry for every operation that can be chosen.
+        suanFa.text = allSuanFa[operation];
         firstElement.text = a + "";
         twoElement.text = b + "";
         List<int> num = new List<int>();

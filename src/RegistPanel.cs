@@ -183,20 +183,20 @@ public class RegistPanel : MonoBehaviour {
         parameters.Add("phoneNum", phone_num);
         parameters.Add("verificationCode", verificationCode);
         StreamReader postStreamReader = new StreamReader(HttpWebRequest_Program.CreatePostHttpResponse(url, parameters, encoding).GetResponseStream());
-        string str2= postStreamReader.ReadToEnd();
+        string response= postStreamReader.ReadToEnd();
         postStreamReader.Close();
-        Debug.Log(str2);
+        Debug.Log(response);
         // The service checks the code it texted; the app never holds it.
-        if (str2 == "wrongCode")
+        if (response == "wrongCode")
         {
            m_UsernameTip.text = "验证码错误";
             return;
         }
-        if(str2== "norecord")
+        if(response== "norecord")
         {
             // Each account gets its own random password; nothing in the app signs in with it.
             HttpWebRequest(phone_num, "join", Guid.NewGuid().ToString("N"), "男", "1", "tiantang");
-        }else if(str2 == "hadnorecord")
+        }else if(response == "hadnorecord")
         {
             m_Result.text = "";
             m_RegisterPanel.DOScale(Vector3.one, 0.1F).SetDelay(1).OnComplete(()=> {
@@ -204,7 +204,7 @@ public class RegistPanel : MonoBehaviour {
                 loading.SetActive(true);
                 SceneManager.LoadSceneAsync("Menu");
             });
-         }else if (str2 == "errorCode")
+         }else if (response == "errorCode")
         {
             m_Result.text = "网络无法连接";
             return;
@@ -233,11 +233,11 @@ public class RegistPanel : MonoBehaviour {
         parameters.Add("childAge", child_age);
         parameters.Add("userAddress", user_address);
         StreamReader postStreamReader = new StreamReader(HttpWebRequest_Program.CreatePostHttpResponse(url, parameters, encoding).GetResponseStream());
-        string str2=postStreamReader.ReadToEnd();
+        string response=postStreamReader.ReadToEnd();
         postStreamReader.Close();
-        if (str2=="errorCode"){
+        if (response=="errorCode"){
             m_Result.text = "网络无法连接";
-        }else if (str2 == "registSuccess")
+        }else if (response == "registSuccess")
         {
             m_Result.text = "注册成功";
             m_RegisterPanel.DOScale(Vector3.one, 0.1F).SetDelay(1).OnComplete(()=> {
@@ -256,9 +256,9 @@ public class RegistPanel : MonoBehaviour {
         IDictionary<string, string> parameters = new Dictionary<string, string>();
         parameters.Add("phone", phone_num);
         StreamReader postStreamReader = new StreamReader(HttpWebRequest_Program.CreatePostHttpResponse(url, parameters, encoding).GetResponseStream());
-        string str2 = postStreamReader.ReadToEnd();
+        string response = postStreamReader.ReadToEnd();
         postStreamReader.Close();
-        if (str2 == "fail"||str2==""||str2==null)
+        if (response == "fail"||response==""||response==null)
         {
             StopCoroutine("CutDownTime");
             m_CodeTip.text = "发送失败";
@@ -266,7 +266,7 @@ public class RegistPanel : MonoBehaviour {
             Debug.LogError("发送失败");
             return;
          }
-        receVCode = str2;
+        receVCode = response;
         Debug.LogError("发送成功");
         m_BtnGetCode.interactable = false;
         

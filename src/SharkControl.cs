@@ -90,23 +90,23 @@ public class SharkControl : MonoBehaviour
         // The wait comes before the scan, so the first hunt begins 5 seconds after the shark is
         // enabled and then repeats every 5 seconds.
         yield return new WaitForSeconds(5f);
-        Transform firstFish = null;
+        Transform nearestFish = null;
 
         //查找最近的鱼
-        foreach (var friend in Run.allFist)
-            if (Vector3.Distance(friend.position, transform.position) < minDis)
+        foreach (var fish in Run.allFist)
+            if (Vector3.Distance(fish.position, transform.position) < minDis)
             {
-                firstFish = friend;
+                nearestFish = fish;
                 // Only a strictly smaller distance replaces the choice, so when distances tie, the
                 // earlier fish in Run.allFist wins.
-                minDis = Vector3.Distance(friend.position, transform.position);
+                minDis = Vector3.Distance(fish.position, transform.position);
             }
 
         //如果最近的鱼不为空
-        if (firstFish != null)
+        if (nearestFish != null)
         {
             //调用吃鱼方法
-            sharkMove.Eat(firstFish);
+            sharkMove.Eat(nearestFish);
             //重置最小值
             minDis = 10000;
         }

@@ -64,19 +64,19 @@ public class Util
     }
 
     //往消息流里面写入一个图片
-    public static void WritePIC(MemoryStream MS, byte[] S)
+    public static void WritePIC(MemoryStream ms, byte[] pic)
     {
         // A 4-byte length, then the bytes, matching ReadPIC.
-        WriteInt(MS, S.Length);
-        MS.Write(S, 0, S.Length);
+        WriteInt(ms, pic.Length);
+        ms.Write(pic, 0, pic.Length);
     }
 
     //从消息流里面读取一个图片
     public static byte[] ReadPIC(MemoryStream ms)
     {
-        int a = ReadLength(ms);
-        byte[] b = new byte[a];
-        ms.Read(b, 0, a);
+        int len = ReadLength(ms);
+        byte[] b = new byte[len];
+        ms.Read(b, 0, len);
         return b;
     }
 
@@ -91,9 +91,9 @@ public class Util
     //向ms读入浮点数
     public static float ReadFloat(MemoryStream ms)
     {
-        byte[] a = new byte[4];
-        ms.Read(a, 0, 4);
-        return BitConverter.ToSingle(a, 0);
+        byte[] b = new byte[4];
+        ms.Read(b, 0, 4);
+        return BitConverter.ToSingle(b, 0);
     }
 
     //向ms写入Vector3
