@@ -171,16 +171,15 @@ public class ColorFruit_applepig : MonoBehaviour
         if (currentModel != null)
         {
             GameObject setT = GameObject.FindGameObjectWithTag("setTexture");
-            Texture2D fruitTexture = renderTexture;
             // In ARPictureBooks the capture goes through SavePic; other scenes use SendPic. Both
             // write fish.txt and <name>.jpg under FishAblum.
             if (SceneManager.GetActiveScene().name == "ARPictureBooks")
             {
-                StartCoroutine(SavePic(fruitTexture));
+                StartCoroutine(SavePic(renderTexture));
             }
             else
             {
-                StartCoroutine(SendPic(fruitTexture));
+                StartCoroutine(SendPic(renderTexture));
             }
         }
     }
@@ -201,7 +200,7 @@ public class ColorFruit_applepig : MonoBehaviour
                 fis._Name = gameObject.name;
                 fis._IP = 10;
                 fis.lastLostTime = System.DateTime.Now;
-                FishDIC.Instances.fishdic.Add(gameObject.gameObject.name, fis);
+                FishDIC.Instances.fishdic.Add(gameObject.name, fis);
                 string josn = JsonMapper.ToJson(FishDIC.Instances.fishdic);
                 File.WriteAllText(fishAlumPath + "fish.txt", josn);
             }
@@ -227,7 +226,7 @@ public class ColorFruit_applepig : MonoBehaviour
             fis._Name = gameObject.name;
             fis._IP = 10;
             fis.lastLostTime = System.DateTime.Now;
-            FishDIC.Instances.fishdic.Add(gameObject.gameObject.name, fis);
+            FishDIC.Instances.fishdic.Add(gameObject.name, fis);
             string josn = JsonMapper.ToJson(FishDIC.Instances.fishdic);
             File.WriteAllText(filePath + "fish.txt", josn);
         }

@@ -43,9 +43,7 @@ public class ConnectServerForScan : MonoBehaviour
     public static bool ValidateIPAddress(string ipAddress)
     {
         Regex vaildAddress = new Regex("^(([0-9]|[1-9][0-9]|1[0-9]{2}|2[0-4][0-9]|25[0-5])\\.){3}([0-9]|[1-9][0-9]|1[0-9]{2}|2[0-4][0-9]|25[0-5])$");
-        bool iflag = (ipAddress != "" && vaildAddress.IsMatch(ipAddress.Trim()));
-        if (iflag) return true;
-        return false;
+        return ipAddress != "" && vaildAddress.IsMatch(ipAddress.Trim());
     }
 
     /// <summary>

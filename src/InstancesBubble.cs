@@ -40,9 +40,9 @@ public class InstancesBubble : MonoBehaviour
                 // throws.
                 AudioSource bubbleEffect = GameObject.Find("bubbleEffect").GetComponent<AudioSource>();
                 bubbleEffect.Play();
-                bubble = GameObject.Instantiate(bubbles) as GameObject;
+                bubble = GameObject.Instantiate(bubbles);
                 bubble.transform.SetParent(foodParent.transform);
-                (bubble.transform as RectTransform).localScale = Vector3.one;
+                bubble.transform.localScale = Vector3.one;
             }
             yield return new WaitForSeconds(3);
         }
@@ -60,13 +60,13 @@ public class InstancesBubble : MonoBehaviour
         AudioSource bubbleEffect = GameObject.Find("bubbleEffect").GetComponent<AudioSource>();
         bubbleEffect.Play();
 
-        bubble = GameObject.Instantiate(bubbles) as GameObject;
+        bubble = GameObject.Instantiate(bubbles);
         bubble.transform.SetParent(foodParent.transform);
-        (bubble.transform as RectTransform).localScale = Vector3.one;
+        bubble.transform.localScale = Vector3.one;
 
         // sp_index indexes Food, so it must be below Food.Length; QuizzesPanel passes 0–4.
         bubble.GetComponent<Image>().sprite = Food[sp_index];
-        (bubble.transform as RectTransform).localScale = Vector3.one;
+        bubble.transform.localScale = Vector3.one;
         // The button is disabled so food cannot be tapped to open a question, and the "fodder" tag
         // makes BubbleMove pick a fish for it.
         bubble.GetComponent<Button>().enabled = false;

@@ -10,7 +10,7 @@ public class InstantiateDrawingFish : MonoBehaviour
         // The JoinFish constructor does all the spawning, so the created object need not be kept.
         if (GameFacade.Instances.fishDicToJson.fishDic.Count > 0) {
             foreach (var item in GameFacade.Instances.fishDicToJson.fishDic) {
-                JoinFish fish = new JoinFish(item.ToString());
+                new JoinFish(item.ToString());
             }
         }
     }

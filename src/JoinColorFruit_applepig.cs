@@ -147,12 +147,11 @@ public class JoinColorFruit_applepig : MonoBehaviour
 
     public string CreateFolder(string path)
     {
-        string tempPath = path;
-        if (!Directory.Exists(tempPath))
+        if (!Directory.Exists(path))
         {
-            Directory.CreateDirectory(tempPath);
+            Directory.CreateDirectory(path);
         }
 
-        return tempPath;
+        return path;
     }
 }

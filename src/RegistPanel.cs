@@ -60,7 +60,7 @@ public class RegistPanel : MonoBehaviour {
     public GameObject loading;
     void Start()
     {
-        if ((float)Screen.height / (float)Screen.width < 1.6)
+        if ((float)Screen.height / Screen.width < 1.6)
         {
             m_CanvasScaler.matchWidthOrHeight = 1;
         }

@@ -18,17 +18,17 @@ public class SelectType : MonoBehaviour
     {
         if (PlayerPrefs.HasKey("phoneNum"))
         {
-            SceneManager.LoadSceneAsync(("Menu"));
+            SceneManager.LoadSceneAsync("Menu");
             return;
         }
-        SceneManager.LoadSceneAsync(("LoginIn"));
+        SceneManager.LoadSceneAsync("LoginIn");
     }
     /// <summary>
     /// 点击活动参与按钮
     /// </summary>
     private void ClickBtnActive()
     {
-        SceneManager.LoadSceneAsync(("JoinStart"));
+        SceneManager.LoadSceneAsync("JoinStart");
 
     }
 

@@ -31,13 +31,11 @@ public class TimeRemindPanel : MonoBehaviour {
             if (PlayerPrefs.GetString("_Luanguage") == "EN")
             {
                 // Example: the second reminder shows cout 2, i.e. 60 minutes.
-                string cont = string.Format("You have been playing for  {0}  minutes, please pay attention to rest.", cout * 30);
-                timeCout.text = cont;
+                timeCout.text = string.Format("You have been playing for  {0}  minutes, please pay attention to rest.", cout * 30);
             }
             else
             {
-                string cont = string.Format("你已经连续玩了 {0} 分钟，请注意休息", cout * 30);
-                timeCout.text = cont;
+                timeCout.text = string.Format("你已经连续玩了 {0} 分钟，请注意休息", cout * 30);
             }
 
 

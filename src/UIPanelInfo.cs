@@ -10,8 +10,7 @@ public class UIPanelInfo : ISerializationCallbackReceiver {
    public void OnAfterDeserialize()//前序列化之后
     {
         //string 转enum
-        UIPanelType type = (UIPanelType)Enum.Parse(typeof(UIPanelType), panelTypeString);
-        panelType = type;
+        panelType = (UIPanelType)Enum.Parse(typeof(UIPanelType), panelTypeString);
 
     }
 
